@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Reflection;
 using log4net;
 using Calnonor.Domain.Models.Configuration;
-using Calnonor.Domain.Info.Mode;
 using Calnonor.Utilities.Commmon;
 using Calnonor.Domain.Properties;
 

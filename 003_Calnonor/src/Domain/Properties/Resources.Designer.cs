@@ -261,7 +261,7 @@ namespace Calnonor.Domain.Properties {
         }
         
         /// <summary>
-        ///   ローカライズされた {0} は正常終了しました。ダウンロード件数 : {1} 件、ダウンロードデータサイズ : {2} MB、スキップ件数 : {3} 件 に類似している文字列を検索します。
+        ///   ローカライズされた {0} は正常終了しました。 に類似している文字列を検索します。
         /// </summary>
         internal static string ExecCompletionMessage {
             get {

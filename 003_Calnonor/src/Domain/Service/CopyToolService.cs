@@ -18,8 +18,6 @@ using Calnonor.Domain.Repositories.Net;
 using Calnonor.Validation;
 using log4net;
 using Microsoft.VisualBasic.FileIO;
-using ZenbeLor;
-using OStrutilities;
 
 namespace Calnonor.Domain.Service
 {
@@ -1634,7 +1632,7 @@ namespace Calnonor.Domain.Service
                     InfoMessage = ExecutionHistoryService.InfoLevelEnum.CANCEL
                 };
             }
-            foreach (var contentData in objectList.ListBucketResult.ContentsDataList.Values)
+            foreach (ContentsData contentData in objectList.ListBucketResult.ContentsDataList.Values)
             {
                 cnt++;
                 //キーからディレクトリ等の文字列を除去

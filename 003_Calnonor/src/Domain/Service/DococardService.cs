@@ -1,6 +1,5 @@
 using Calnonor.Validation;
 using Microsoft.VisualBasic.FileIO;
-using Microsoft.Win32.TaskScheduler;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -23,7 +22,6 @@ using Calnonor.Domain.Properties;
 using Calnonor.Domain.Repositories.IO;
 using Calnonor.Domain.Repositories.Net;
 using log4net;
-using OStrutilities;
 
 namespace Calnonor.Domain.Service
 {

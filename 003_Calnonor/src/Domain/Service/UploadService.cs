@@ -588,7 +588,7 @@ namespace Calnonor.Domain.Service
             try
             {
                 // 削除対象判定
-                foreach (var key in objectList.ListBucketResult.ContentsDataList.Values)
+                foreach (ContentsData key in objectList.ListBucketResult.ContentsDataList.Values)
                 {
                     //キー名とローカルデータの警戒進捗チェック
                     if (!Directory.Exists(setting.BasicItem.UploadPath))

@@ -1,4 +1,3 @@
-using Calnonor.Domain.Consts;
 using System.Xml.Serialization;
 
 namespace Calnonor.Domain.Repositories.Devices
