@@ -279,8 +279,7 @@ namespace Calnonor.Domain.Properties {
         }
         
         /// <summary>
-        ///   ローカライズされた {0}
-        ///BODY:{1} に類似している文字列を検索します。
+        ///   ローカライズされた BODY:{0} に類似している文字列を検索します。
         /// </summary>
         internal static string HttpRequestBodyLogTemplate {
             get {
@@ -319,9 +318,8 @@ namespace Calnonor.Domain.Properties {
         }
         
         /// <summary>
-        ///   ローカライズされた {0}
-        ///Authorization:{1}
-        ///End-Date:{2} に類似している文字列を検索します。
+        ///   ローカライズされた x-docab-content-last-modified:{0}
+        ///x-docab-object-type:{1} に類似している文字列を検索します。
         /// </summary>
         internal static string HttpRequestHeaderLogTemplate {
             get {
@@ -340,9 +338,7 @@ namespace Calnonor.Domain.Properties {
         }
         
         /// <summary>
-        ///   ローカライズされた {0}
-        ///
-        ///{1}({2}) に類似している文字列を検索します。
+        ///   ローカライズされた FILE:{0} に類似している文字列を検索します。
         /// </summary>
         internal static string HttpResponceFileLogTemplat {
             get {
@@ -352,9 +348,7 @@ namespace Calnonor.Domain.Properties {
         
         /// <summary>
         ///   ローカライズされた {0}
-        ///コード:{1}
-        ///メッセージ:{2}
-        ///内部入力関連情報:{3} に類似している文字列を検索します。
+        ///RequestId:{1} に類似している文字列を検索します。
         /// </summary>
         internal static string HttpResponseLogTemplate {
             get {
