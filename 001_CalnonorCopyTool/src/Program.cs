@@ -14,6 +14,7 @@ using Calnonor.Domain.Repositories.Copy;
 using Calnonor.Domain.Models.Settings;
 using Calnonor.Utilities.Commmon;
 
+[assembly: XmlConfigurator(Watch = true)]
 namespace Calnonor.CopyTool
 {
     /// <summary>

@@ -233,7 +233,7 @@ namespace Calnonor.Domain.Service
                     // until the continuation closes it. Otherwise tsk.Result below is what waits
                     // for completion.
                     var tsk = UploadDirectoryListSetTask(() => waiting.Canceled);
-                    tsk.ContinueWith(t =>
+                    var closing = tsk.ContinueWith(t =>
                     {
                         waiting.CloseSafely(this.copyRepository.CopyType());
                     });
@@ -246,6 +246,7 @@ namespace Calnonor.Domain.Service
 
                     // Blocks until the task finishes, so copyResult is final when it is returned.
                     var result = tsk.Result;
+                    closing.Wait(); // 閉じる処理 (CloseSafely) が終わってから破棄する
                 }
 
                 return copyResult;
@@ -291,7 +292,7 @@ namespace Calnonor.Domain.Service
                 using (waiting = new StatusFrm(string.Format("{0}処理", this.copyRepository.CopyType()), this.copyRepository.CopyType()))
                 {
                     var tsk = DownloadDirectoryListSetTask(() => waiting.Canceled);
-                    tsk.ContinueWith(t =>
+                    var closing = tsk.ContinueWith(t =>
                     {
                         waiting.CloseSafely(this.copyRepository.CopyType());
                     });
@@ -302,6 +303,7 @@ namespace Calnonor.Domain.Service
                     }
 
                     var result = tsk.Result;
+                    closing.Wait(); // 閉じる処理 (CloseSafely) が終わってから破棄する
                 }
 
                 return copyResult;

@@ -85,7 +85,7 @@ namespace Calnonor.Domain.Service
                 using (var frm = waiting = new StatusFrm($"{"名刺情報取得"}処理", "名刺情報取得処理"))
                 {
                     var act = SetTask();
-                    act.ContinueWith(r =>
+                    var closing = act.ContinueWith(r =>
                     {
                         waiting.CloseSafely("名刺のエクスポート");
                     });
@@ -99,6 +99,7 @@ namespace Calnonor.Domain.Service
                     // The result is read only to wait for the task. Success or failure is reported
                     // later, from dococardResult.
                     var result = act.Result;
+                    closing.Wait(); // 閉じる処理 (CloseSafely) が終わってから破棄する
                 }
                 return true;
             }

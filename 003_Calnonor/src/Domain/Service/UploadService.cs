@@ -56,7 +56,7 @@ namespace Calnonor.Domain.Service
                     // The work runs on a pool thread while the dialog runs modally on this thread.
                     // The continuation closes the dialog whether the task succeeds or fails.
                     var uploadTask = UploadDirectoryListSetTask(() => waiting.Canceled);
-                    uploadTask.ContinueWith(_ => waiting.CloseSafely("アップロード"));
+                    var closing = uploadTask.ContinueWith(_ => waiting.CloseSafely("アップロード"));
 
                     waiting.ChangeLabel("アップロード処理を実行します。");
                     // When the dialog is turned off, this thread blocks directly on Result below.
@@ -68,6 +68,7 @@ namespace Calnonor.Domain.Service
                     // Blocks until the task ends. The task has already caught its own exceptions,
                     // so Result yields a bool and does not rethrow.
                     var result = uploadTask.Result;
+                    closing.Wait(); // 閉じる処理 (CloseSafely) が終わってから破棄する
                 }
                 // Returns the field filled by the worker, not the task's bool. It stays a fresh
                 // empty result when the run ends before UploadExec, unless GetBucketData stored an
@@ -993,7 +994,7 @@ namespace Calnonor.Domain.Service
                         }
 
                         //権限チェック
-                        file.GetAccessControl();
+                        try { file.GetAccessControl(); } catch (PlatformNotSupportedException) { } // Mono はACLを持たない
 
                         //サイズ上限超えチェック
                         if (file.Length > Config.GetInstance(Config.SystemType.None).OneFileMaximumCapacity)
@@ -1055,7 +1056,7 @@ namespace Calnonor.Domain.Service
                         }
 
                         //権限チェック
-                        dir.GetAccessControl();
+                        try { dir.GetAccessControl(); } catch (PlatformNotSupportedException) { } // Mono はACLを持たない
 
                         //除外対象フォルダのチェック
                         if ((dir.Attributes & FileAttributes.Hidden) == FileAttributes.Hidden)
@@ -1449,7 +1450,7 @@ namespace Calnonor.Domain.Service
                 }
 
                 //権限チェック
-                file.GetAccessControl();
+                try { file.GetAccessControl(); } catch (PlatformNotSupportedException) { } // Mono はACLを持たない
                 return true;
             }
             catch (UnauthorizedAccessException ue)
@@ -1493,7 +1494,7 @@ namespace Calnonor.Domain.Service
                 }
 
                 //権限チェック
-                dir.GetAccessControl();
+                try { dir.GetAccessControl(); } catch (PlatformNotSupportedException) { } // Mono はACLを持たない
                 return true;
             }
             catch (UnauthorizedAccessException ue)

@@ -455,7 +455,7 @@ namespace Calnonor.Domain.Repositories.Copy
 
                 // Reading the ACL is done only so that a file without access raises
                 // UnauthorizedAccessException here, rather than later during the copy.
-                fi.GetAccessControl();
+                try { fi.GetAccessControl(); } catch (PlatformNotSupportedException) { } // Mono はACLを持たない
             }
             catch (UnauthorizedAccessException ex)
             {
