@@ -388,7 +388,7 @@ namespace Calnonor.Domain.Service
 
                 foreach (TargetObjectData data in targetList)
                 {
-                        if (data.ActionType == TargetObjectData.UploadActionType.NoneObject || data.ActionType == TargetObjectData.UploadActionType.UploadObject)
+                        if (data.ActionType == TargetObjectData.UploadActionType.AddObject || data.ActionType == TargetObjectData.UploadActionType.UploadObject)
                         {
                             // スキップ処理
                             if (abortResult != null && abort)
@@ -606,7 +606,7 @@ namespace Calnonor.Domain.Service
                         // This reverses the key mapping: "cab/a/b.txt" becomes "a\b.txt" under
                         // UploadPath. The path has to match the full paths in targets exactly, or
                         // the key is marked for deletion.
-                        var keyName = key.Key.Substring(cabinetName.Length).Trim('/').Replace('/', '\\');
+                        var keyName = key.Key.Substring(cabinetName.Length).Trim('/').Replace('/', Path.DirectorySeparatorChar);
                         var path = Path.Combine(setting.BasicItem.UploadPath, keyName);
 
                         //ローカル上に比較対象パスが存在しない場合は削除対象
