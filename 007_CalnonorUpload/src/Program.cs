@@ -67,8 +67,7 @@ namespace Calnonor.Upload
                 return;
             }
 
-            var result = service.Upload();
-            Console.WriteLine(result != null && result.IsSuccess ? "アップロードが完了しました。" : "アップロードでエラーが発生しました。");
+            service.Upload();
         }
 
         private static void Fail(string key, DocabErrorCase errorCase, string message)

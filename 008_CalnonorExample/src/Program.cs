@@ -32,7 +32,12 @@ namespace Calnonor.Example
                     item.BasicItem.Password = args[2];
                     item.BasicItem.UploadPath = Path.GetFullPath(args[3]);
                     item.TaskItem.IntervalTimeSpan = args.Length > 4 ? byte.Parse(args[4]) : UploadIntervalItems.Default().Id;
-                    item.PubishDeviceId();
+                    // 端末IDは保存済みの設定のものを引き継ぎ、なければ発行する (登録は初回のアップロードで行われる)
+                    item.DeviceId = settings.ReadXml()?.DeviceId;
+                    if (item.DeviceId.IsEmpty())
+                    {
+                        item.PubishDeviceId();
+                    }
                     Console.WriteLine("WriteXml: {0} ({1})", settings.WriteXml(item), settings.DefaultSettingFilePath());
                     var read = settings.ReadXml();
                     Console.WriteLine("ReadXml: {0} {1} {2}", read.BasicItem.UserId, read.BasicItem.UploadPath, read.TaskItem.Interval.TimeSpan);

@@ -27,7 +27,7 @@ builder.Logging.SetMinimumLevel(LogLevel.Warning);
 builder.WebHost.ConfigureKestrel(o => o.ListenLocalhost(port, l => { l.Protocols = HttpProtocols.Http1; l.UseHttps(certificate); }));
 var app = builder.Build();
 app.Run(ctx => new Handler(store, ctx).Handle());
-Console.WriteLine($"DocabServer listening on https://localhost:{port}/ (data {store.Root})");
+app.Lifetime.ApplicationStarted.Register(() => Console.WriteLine($"DocabServer listening on https://localhost:{port}/ (data {store.Root})"));
 app.Run();
 
 class Meta
