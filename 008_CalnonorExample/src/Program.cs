@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using Calnonor.Domain.Models.Settings;
 using Calnonor.Domain.Service;
 using Calnonor.Utilities.Commmon;
@@ -16,6 +17,7 @@ namespace Calnonor.Example
     ///   task | enable | disable | delete    タスクの状態 (存在・有効・作成日時)、有効化、無効化、削除
     ///   run | execnow                       タスクの即時実行 / 今すぐ実行 (/DISPFRM:true)
     ///   history                             実行履歴 (Operation.csv)
+    ///   dococard JOBFILE DCRDの引数...     名刺情報取得の設定の保存 (DococardSettingService.WriteXml) と今すぐ実行 (ExecNow)
     ///   KEY                                 実行キー KEY のエラーがポップアップを要するか (MessengerService は第1引数をキーとする)
     /// </summary>
     public static class Program
@@ -70,6 +72,14 @@ namespace Calnonor.Example
                         Console.WriteLine(string.Join(" | ", row.ItemArray));
                     }
                     Console.WriteLine("ReadCSVToDataTable: {0} rows", history.Rows.Count);
+                    break;
+                case "dococard":
+                    var dococard = new DococardSettingService();
+                    var job = new DococardService().SettingArgs(args.Skip(2).ToArray());
+                    dococard.WriteXml(job, args[1]);
+                    Console.WriteLine("WriteXml: {0}", args[1]);
+                    Console.WriteLine("ReadXml: {0}", dococard.ReadXml(args[1]).ParameterItem.OutputDirPath);
+                    Console.WriteLine("ExecNow: {0}", dococard.ExecNow(job));
                     break;
                 default:
                     var messenger = MessengerService.GetInstance();
