@@ -20,7 +20,7 @@ namespace Calnonor.Tests
     public class UploadTests
     {
         // 1回のテスト実行で1台の端末として登録する (別の端末IDは上書き確認のダイアログになる)
-        private static readonly string DeviceId = Calnonor.Domain.Repositories.Devices.DeviceId.Publish();
+        internal static readonly string DeviceId = Calnonor.Domain.Repositories.Devices.DeviceId.Publish();
         private static readonly string ErrorLog = Path.Combine(SettingPathsStorageLocation.LogDirectoryPath, "Error.csv");
 
         private static RegularlySettingItem Setting(string password, string folder)
@@ -33,7 +33,7 @@ namespace Calnonor.Tests
             return item;
         }
 
-        private static string[] PrivateKeys()
+        internal static string[] PrivateKeys()
         {
             var list = DocabOperator.GetInstance().GetBucketListAllData(Setting("pass02", "/"), "user02");
             return list.ListBucketResult.ContentsDataList.Values.Cast<ContentsData>().Select(c => c.Key).Where(k => k != "PrivateCabinet/").OrderBy(k => k, StringComparer.Ordinal).ToArray();

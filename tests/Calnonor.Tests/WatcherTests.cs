@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Ipc;
+using Calnonor.DirectoryWatchService;
+using Calnonor.Domain.Models.Docab;
+using Calnonor.Domain.Models.Settings;
+using Calnonor.Domain.Repositories.Net;
+using Calnonor.Domain.Service;
+using Xunit;
+
+namespace Calnonor.Tests
+{
+    /// <summary>
+    /// 009: フォルダ監視の差分情報 (IpcRemoteObject) と、それを問い合わせる定期アップロード
+    /// </summary>
+    public class WatcherTests
+    {
+        [Fact]
+        public void ChangeSetIsHandedOverOnceAndResetMakesTheNextAnswerUnsuccessful()
+        {
+            var watcher = new IpcRemoteObject();
+            Assert.False(watcher.Result().IsSuccess());
+            watcher.Add("/tmp/a.txt");
+            watcher.Add("/tmp/a.txt");
+            watcher.Add("/tmp/b.txt");
+            var result = watcher.Result();
+            Assert.True(result.IsSuccess());
+            Assert.Equal(new[] { "/tmp/a.txt", "/tmp/b.txt" }, result.TargetPathes.OrderBy(p => p).ToArray());
+            Assert.Empty(watcher.Result().TargetPathes);
+            watcher.Add("/tmp/c.txt");
+            watcher.WatchReset();
+            Assert.False(watcher.Result().IsSuccess());
+        }
+
+        [Fact]
+        public void UploadSendsOnlyWhatTheWatcherReportsUntilItIsReset()
+        {
+            // 監視プロセスと同じチャンネル・URI で差分情報を公開する
+            var watcher = new IpcRemoteObject();
+            var channel = new IpcServerChannel(RemotingService.GetChanelPort());
+            ChannelServices.RegisterChannel(channel, false);
+            RemotingServices.Marshal(watcher, RemotingService.GetRemotingObjUniqueURI());
+            try
+            {
+                var folder = StandIn.Folder("a.txt", "b.txt");
+                var setting = new RegularlySettingItem();
+                setting.BasicItem.UserId = "user02";
+                setting.BasicItem.Password = "pass02";
+                setting.BasicItem.UploadPath = folder;
+                setting.DeviceId = UploadTests.DeviceId;
+                var run = $"\"/CRED:{setting.BasicItem.EncryptSecretAccessKey}\" \"/DIR:{folder}\" \"/DEVICE:{UploadTests.DeviceId}\" /USER:user02";
+                UploadTests.Program("CalnonorUpload.exe", run);
+                Assert.Equal(new[] { "PrivateCabinet/a.txt", "PrivateCabinet/b.txt" }, UploadTests.PrivateKeys());
+
+                // a.txt はサーバからだけ消す。監視が b.txt の変更だけを伝える間は a.txt は送られない
+                Assert.True(DocabOperator.GetInstance().DeleteObject(setting, "user02", "PrivateCabinet/a.txt").IsSuccess);
+                File.WriteAllText(Path.Combine(folder, "b.txt"), "changed");
+                watcher.Add(Path.Combine(folder, "b.txt"));
+                UploadTests.Program("CalnonorUpload.exe", run);
+                Assert.Equal(new[] { "PrivateCabinet/b.txt" }, UploadTests.PrivateKeys());
+                Assert.Equal("7", DocabOperator.GetInstance().HeadObject(setting, "user02", "PrivateCabinet/b.txt").HeadObjectHeadder.Size);
+
+                watcher.WatchReset();
+                UploadTests.Program("CalnonorUpload.exe", run);
+                Assert.Equal(new[] { "PrivateCabinet/a.txt", "PrivateCabinet/b.txt" }, UploadTests.PrivateKeys());
+            }
+            finally
+            {
+                RemotingServices.Disconnect(watcher);
+                ChannelServices.UnregisterChannel(channel);
+            }
+        }
+    }
+}
