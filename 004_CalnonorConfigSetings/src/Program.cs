@@ -11,6 +11,7 @@ using System.Reflection;
 using Calnonor.Utilities.Commmon;
 using System.Runtime.InteropServices;
 
+[assembly: log4net.Config.XmlConfigurator(Watch = true)]
 namespace Calnonor.ConfigSetings
 {
     public class Program

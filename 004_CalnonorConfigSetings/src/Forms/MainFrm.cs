@@ -233,7 +233,7 @@ namespace Calnonor.ConfigSetings.Forms
                     // Builds only the argument text for the read-settings log entry; nothing is
                     // executed here.
                     service.CreateArgument(item, ref logBuilder, true);
-                    OutputLogsService.OutputSystemInfoNonTask(OutputLogsService.OutputLogType.ReadSetting, filePath, logBuilder.ToSafeString());
+                    OutputLogsService.OutputSystemInfoNonTask(OutputLogsService.OutputLogType.SettingsOpen, filePath, logBuilder.ToSafeString());
                 }
 
                 // Old error marks are cleared before the loaded values are rechecked, so marks
@@ -251,7 +251,7 @@ namespace Calnonor.ConfigSetings.Forms
                 var error = string.Empty;
                 // Checks the account against the item just loaded into settingItem by SetValue; an
                 // error is shown only when the validator returns a message.
-                if (!AccountValidator.Validate(this.settingItem, this.lblCloudId.Text, out error)
+                if (!AccountValidator.Validate(this.settingItem, this.lblCloudId.Text, ref error)
                     && !string.IsNullOrEmpty(error))
                 {
                     SystemMessageBox.ShowDialogError(error);
@@ -273,7 +273,7 @@ namespace Calnonor.ConfigSetings.Forms
             foreach (string item in this.lboxCF.Items)
             {
                 var itemError = string.Empty;
-                if (!FileOptionValidator.Validate(item, out itemError))
+                if (!FileOptionValidator.Validate(item, ref itemError))
                 {
                     pathError.Add(itemError);
                 }
@@ -298,7 +298,7 @@ namespace Calnonor.ConfigSetings.Forms
             foreach (string item in this.lboxXF.Items)
             {
                 var itemError = string.Empty;
-                if (!ExcludeFileOptionValidator.Validate(item, out itemError))
+                if (!ExcludeFileOptionValidator.Validate(item, ref itemError))
                 {
                     pathError.Add(itemError);
                 }
@@ -324,7 +324,7 @@ namespace Calnonor.ConfigSetings.Forms
             foreach (string item in this.lboxXD.Items)
             {
                 var itemError = string.Empty;
-                if (!ExcludeFileOptionValidator.Validate(item, out itemError))
+                if (!ExcludeFileOptionValidator.Validate(item, ref itemError))
                 {
                     pathError.Add(itemError);
                 }
@@ -410,7 +410,7 @@ namespace Calnonor.ConfigSetings.Forms
                     var service = new ConfigSettingService();
                     var logBuilder = new StringBuilder();
                     service.CreateArgument(this.settingItem, ref logBuilder, true);
-                    OutputLogsService.OutputSystemInfoNonTask(OutputLogsService.OutputLogType.OutputOtherSetting, dialog.FileName, logBuilder.ToSafeString());
+                    OutputLogsService.OutputSystemInfoNonTask(OutputLogsService.OutputLogType.SettingsSave, dialog.FileName, logBuilder.ToSafeString());
                     Cursor.Current = Cursors.Default;
                 }
             }
@@ -546,7 +546,7 @@ namespace Calnonor.ConfigSetings.Forms
                 var error = string.Empty;
                 // This overload also returns the bucket data in bucket, replacing the result
                 // fetched above before the tree is shown.
-                if (!AccountValidator.Validate(this.settingItem, this.lblCloudId.Text, out error, out bucket))
+                if (!AccountValidator.Validate(this.settingItem, this.lblCloudId.Text, ref error, ref bucket))
                 {
                     if (error.IsNotEmpty())
                     {
@@ -603,7 +603,7 @@ namespace Calnonor.ConfigSetings.Forms
                     }
 
                     var error = string.Empty;
-                    if (!AccountValidator.Validate(this.settingItem, this.lblCloudId.Text, out error, out result))
+                    if (!AccountValidator.Validate(this.settingItem, this.lblCloudId.Text, ref error, ref result))
                     {
                         if (error.IsNotEmpty())
                         {
@@ -735,7 +735,7 @@ namespace Calnonor.ConfigSetings.Forms
         private void BtnCfTarget_Click(object sender, EventArgs e)
         {
             var error = string.Empty;
-            if (!FileOptionValidator.Validate(this.txtCF.Text, out error))
+            if (!FileOptionValidator.Validate(this.txtCF.Text, ref error))
             {
                 SystemMessageBox.ShowDialogError(error);
                 return;
@@ -766,7 +766,7 @@ namespace Calnonor.ConfigSetings.Forms
         private void BtnXfTarget_Click(object sender, EventArgs e)
         {
             var error = string.Empty;
-            if (!ExcludeFileOptionValidator.Validate(this.txtXF.Text, out error))
+            if (!ExcludeFileOptionValidator.Validate(this.txtXF.Text, ref error))
             {
                 SystemMessageBox.ShowDialogError(error);
                 return;
@@ -796,7 +796,7 @@ namespace Calnonor.ConfigSetings.Forms
         private void BtnXdTarget_Click(object sender, EventArgs e)
         {
             var error = string.Empty;
-            if (!ExcludeFileOptionValidator.Validate(this.txtXD.Text, out error))
+            if (!ExcludeFileOptionValidator.Validate(this.txtXD.Text, ref error))
             {
                 SystemMessageBox.ShowDialogError(error);
                 return;
@@ -987,7 +987,7 @@ namespace Calnonor.ConfigSetings.Forms
                     var logBuilder = new StringBuilder();
                     service.CreateArgument(this.settingItem, ref logBuilder, true);
                     // Logged in finally, so failed saves are recorded too.
-                    OutputLogsService.OutputSystemInfoNonTask(OutputLogsService.OutputLogType.OutputOtherSetting, this.savePath, logBuilder.ToSafeString());
+                    OutputLogsService.OutputSystemInfoNonTask(OutputLogsService.OutputLogType.SettingsSave, this.savePath, logBuilder.ToSafeString());
                     Cursor.Current = Cursors.Default;
                 }
             }
@@ -1041,7 +1041,7 @@ namespace Calnonor.ConfigSetings.Forms
             }
 
             var error = string.Empty;
-            if (!AccountValidator.Validate(this.settingItem, this.lblCloudId.Text, out error, out bucket))
+            if (!AccountValidator.Validate(this.settingItem, this.lblCloudId.Text, ref error, ref bucket))
             {
                 if (error.IsNotEmpty())
                 {
@@ -1054,8 +1054,8 @@ namespace Calnonor.ConfigSetings.Forms
             // The cabinet side is the destination for upload and the source for download, and that
             // path must exist in the cloud.
             var message = (this.settingItem.BasicItem as ConfigBasicSettingItem).IsUplodad
-                          ? ExistsDocabiFolderValiator.Validate(this.settingItem, (this.settingItem.BasicItem as ConfigBasicSettingItem).DestinationPath, out bucket)
-                          : ExistsDocabiFolderValiator.Validate(this.settingItem, (this.settingItem.BasicItem as ConfigBasicSettingItem).SourcePath, out bucket);
+                          ? ExistsDocabiFolderValiator.Validate(this.settingItem, (this.settingItem.BasicItem as ConfigBasicSettingItem).DestinationPath, ref bucket)
+                          : ExistsDocabiFolderValiator.Validate(this.settingItem, (this.settingItem.BasicItem as ConfigBasicSettingItem).SourcePath, ref bucket);
 
             if (!string.IsNullOrEmpty(message))
             {
@@ -1096,7 +1096,7 @@ namespace Calnonor.ConfigSetings.Forms
             foreach (string item in this.lboxCF.Items)
             {
                 var itemError = string.Empty;
-                if (!FileOptionValidator.Validate(item, out itemError))
+                if (!FileOptionValidator.Validate(item, ref itemError))
                 {
                     pathError.Add(itemError);
                 }
@@ -1121,7 +1121,7 @@ namespace Calnonor.ConfigSetings.Forms
             foreach (string item in this.lboxXF.Items)
             {
                 var itemXfError = string.Empty;
-                if (!ExcludeFileOptionValidator.Validate(item, out itemXfError))
+                if (!ExcludeFileOptionValidator.Validate(item, ref itemXfError))
                 {
                     xgXfError.Add(itemXfError);
                 }
@@ -1137,7 +1137,7 @@ namespace Calnonor.ConfigSetings.Forms
             foreach (string item in this.lboxXD.Items)
             {
                 var itemXfError = string.Empty;
-                if (!ExcludeFileOptionValidator.Validate(item, out itemXfError))
+                if (!ExcludeFileOptionValidator.Validate(item, ref itemXfError))
                 {
                     xdXfError.Add(itemXfError);
                 }
@@ -1541,7 +1541,7 @@ namespace Calnonor.ConfigSetings.Forms
             }
 
             var error = string.Empty;
-            if (!AccountValidator.Validate(this.settingItem, this.lblCloudId.Text, out error, out bucket))
+            if (!AccountValidator.Validate(this.settingItem, this.lblCloudId.Text, ref error, ref bucket))
             {
                 if (error.IsNotEmpty())
                 {
@@ -1552,8 +1552,8 @@ namespace Calnonor.ConfigSetings.Forms
             }
 
             var message = (this.settingItem.BasicItem as ConfigBasicSettingItem).IsUplodad
-                          ? ExistsDocabiFolderValiator.Validate(this.settingItem, (this.settingItem.BasicItem as ConfigBasicSettingItem).DestinationPath, out bucket)
-                          : ExistsDocabiFolderValiator.Validate(this.settingItem, (this.settingItem.BasicItem as ConfigBasicSettingItem).SourcePath, out bucket);
+                          ? ExistsDocabiFolderValiator.Validate(this.settingItem, (this.settingItem.BasicItem as ConfigBasicSettingItem).DestinationPath, ref bucket)
+                          : ExistsDocabiFolderValiator.Validate(this.settingItem, (this.settingItem.BasicItem as ConfigBasicSettingItem).SourcePath, ref bucket);
 
             if (!string.IsNullOrEmpty(message))
             {
@@ -1637,7 +1637,7 @@ namespace Calnonor.ConfigSetings.Forms
                 var error = string.Empty;
                 // When the stored config fails the check, the button retries once with the current
                 // screen values before warning.
-                if (!AccountValidator.Validate(settingItem, out error))
+                if (!AccountValidator.Validate(settingItem, ref error))
                 {
                     if (!calledByButton)
                     {
@@ -1649,7 +1649,7 @@ namespace Calnonor.ConfigSetings.Forms
                     settingItem = new NoticeSettingItem(this.settingItem);
                     settingItem.Update();
 
-                    if (!AccountValidator.Validate(settingItem, out error))
+                    if (!AccountValidator.Validate(settingItem, ref error))
                     {
                         SystemMessageBox.ShowDialogWarn("最新版の取得に失敗しました。設定を確認して再実行してください。");
                         return;

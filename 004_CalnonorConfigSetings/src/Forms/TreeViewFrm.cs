@@ -278,7 +278,7 @@ namespace Calnonor.ConfigSetings.Forms
 							}
 
 							// フォルダー情報リストで回す
-							foreach (var contentsData in targetResult.ListBucketResult.ContentsDataList.Values)
+							foreach (ContentsData contentsData in targetResult.ListBucketResult.ContentsDataList.Values)
 							{
 								// キーを分割する。
 								var keySplitList = contentsData.Key.Split(ContentsDataSplit).ToList();
@@ -328,7 +328,7 @@ namespace Calnonor.ConfigSetings.Forms
 		private DocabGetBucketListResult GetTargetListResult(DocabGetBucketListResult target, string prefix, string path)
 		{
 			var target2 = new List<ContentsData>();
-			foreach (var contentsData in target.ListBucketResult.ContentsDataList.Values)
+			foreach (ContentsData contentsData in target.ListBucketResult.ContentsDataList.Values)
 			{
 				if (contentsData.Key == path)
 				{
@@ -602,7 +602,7 @@ namespace Calnonor.ConfigSetings.Forms
 					}
 
 					// フォルダー情報リストで回す
-					foreach (var contentsData in docabi.ListBucketResult.ContentsDataList.Values)
+					foreach (ContentsData contentsData in docabi.ListBucketResult.ContentsDataList.Values)
 					{
 						// キーを分割する。
 						var keySplitList = contentsData.Key.Split(ContentsDataSplit).ToList();
