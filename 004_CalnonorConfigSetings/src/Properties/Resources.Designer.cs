@@ -132,7 +132,7 @@ namespace Calnonor.ConfigSetings.Properties {
         }
         
         /// <summary>
-        ///   Setting.xmlを読み込めませんでした-> {0} にローカライズされた文字列を検索します。
+        ///   Setting.xmlを読み込めませんでした。 にローカライズされた文字列を検索します。
         /// </summary>
         internal static string ErrorMessageReadXml {
             get {
@@ -159,7 +159,7 @@ namespace Calnonor.ConfigSetings.Properties {
         }
         
         /// <summary>
-        ///   入力内容に{0} エラーがあります にローカライズされた文字列を検索します。
+        ///   入力内容にエラーがあります にローカライズされた文字列を検索します。
         /// </summary>
         internal static string GenericValidationErrorMessage {
             get {
