@@ -76,10 +76,9 @@ namespace Calnonor.Tests
         [Fact]
         public void SqliteServiceStoresAndReadsBackAFileRecord()
         {
-            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
+            // StandIn がテンプレートDBを %TEMP% に置く (SqliteService は起動プログラムのフォルダから複写する)
+            var path = Path.Combine(StandIn.Folder(), "a.txt");
             var date = new DateTime(2024, 5, 6, 7, 8, 9);
-            // SqliteService は起動プログラムのフォルダのテンプレートを %TEMP% へ複写する。テストでは出力フォルダから置く
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "calnonor.db"), Path.Combine(Path.GetTempPath(), "calnonor.db"), true);
             var service = new SqliteService();
             service.SaveFileData(new List<T_FILE_DATA> { new T_FILE_DATA(path, 12, "abc", date, DateTime.Now) });
             service.SaveFileData(new List<T_FILE_DATA> { new T_FILE_DATA(path, 34, "def", date, DateTime.Now) });

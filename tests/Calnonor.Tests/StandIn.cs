@@ -17,7 +17,8 @@ namespace Calnonor.Tests
 
         static StandIn()
         {
-            // コピーツールはローカルパスの両端の "/" を取り除くため、ルートから相対で解決させる (README 参照)
+            // コピーツールはローカルパスの両端の "/" を取り除くため、ルートから相対で解決させる (README 参照)。
+            // SqliteService が複写するテンプレートDBは、テストでは出力フォルダから %TEMP% に置く
             Directory.SetCurrentDirectory("/");
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "calnonor.db"), Path.Combine(Path.GetTempPath(), "calnonor.db"), true);
         }

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Xml.Linq;
 using Calnonor.Domain.Models.Docab;
 using Calnonor.Domain.Models.Settings;
 using Calnonor.Domain.Repositories.Net;
