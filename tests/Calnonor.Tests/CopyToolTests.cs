@@ -53,17 +53,17 @@ namespace Calnonor.Tests
         public void UploadSendsMatchingFilesThenSubfoldersThenOnlyChangesAndPurges()
         {
             var cabinet = NewCabinetFolder();
-            var src = StandIn.Folder("a.txt", "b.log", "sub/c.txt", "empty/");
+            var src = StandIn.Folder("a.txt", "b.log", "sub/c.txt", "sub/deep/d.txt", "empty/");
             Run(src, "DOCAB:" + cabinet, "*.txt", "/USER:user01", "/PASS:pass01");
             Assert.Equal(new[] { "a.txt" }, StandIn.Keys(cabinet + "/"));
 
             Run(src, "DOCAB:" + cabinet, "/USER:user01", "/PASS:pass01", "/E", "/XF", "b.log");
-            Assert.Equal(new[] { "a.txt", "empty/", "sub/", "sub/c.txt" }, StandIn.Keys(cabinet + "/"));
+            Assert.Equal(new[] { "a.txt", "empty/", "sub/", "sub/c.txt", "sub/deep/", "sub/deep/d.txt" }, StandIn.Keys(cabinet + "/"));
 
             File.WriteAllText(Path.Combine(src, "a.txt"), "changed size");
-            File.Delete(Path.Combine(src, "sub", "c.txt"));
+            File.Delete(Path.Combine(src, "sub", "deep", "d.txt"));
             Run(src, "DOCAB:" + cabinet, "/USER:user01", "/PASS:pass01", "/MIR");
-            Assert.Equal(new[] { "a.txt", "b.log", "empty/", "sub/" }, StandIn.Keys(cabinet + "/"));
+            Assert.Equal(new[] { "a.txt", "b.log", "empty/", "sub/", "sub/c.txt", "sub/deep/" }, StandIn.Keys(cabinet + "/"));
 
             var dst = StandIn.Folder();
             Run("DOCAB:" + cabinet, dst, "/USER:user01", "/PASS:pass01");

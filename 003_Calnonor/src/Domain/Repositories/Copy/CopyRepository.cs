@@ -121,7 +121,7 @@ namespace Calnonor.Domain.Repositories.Copy
             bool deleteFlgInit = csi.ParameterItem.IsPurge || csi.ParameterItem.IsMir;
 
             // ファイル名に使用できない文字列のチェック
-            char[] invalidStr = Path.GetInvalidFileNameChars().Where(e => e != '\\').ToArray();
+            char[] invalidStr = Path.GetInvalidFileNameChars().Where(e => e != Path.DirectorySeparatorChar).ToArray();
 
             // This returns before objectList is touched, so objectList may be null when neither
             // PURGE nor MIR is set.
@@ -160,13 +160,13 @@ namespace Calnonor.Domain.Repositories.Copy
                     {
                         // This turns the remote key into a path relative to the local folder. For
                         // example, with docabFolderKey "cab/dir/" and key "cab/dir/a/b.txt", this
-                        // gives "a/b.txt", and the next line turns it into "a\b.txt". The key must
+                        // gives "a/b.txt", and the next line turns it into the platform's form ("a\b.txt" on Windows). The key must
                         // start with docabFolderKey and be at least as long, or Substring gives
                         // the wrong part or throws.
                         string preProcess = cd.Key.Substring(docabFolderKey.Length).Trim('/');
-                        // Backslash is the separator from here on, so invalidStr leaves '\\' out.
+                        // The platform's separator is the separator from here on, so invalidStr leaves it out.
                         // Without that, every nested key would count as invalid and be deleted.
-                        var cmpStr = preProcess.Replace('/', '\\');
+                        var cmpStr = preProcess.Replace('/', Path.DirectorySeparatorChar);
                         string compareKey = string.Empty;
 
                         //キーに無効な文字がないかチェック
