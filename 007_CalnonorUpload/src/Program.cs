@@ -50,7 +50,7 @@ namespace Calnonor.Upload
                 else if (arg.StartsWith("/PROXYPASS:", StringComparison.OrdinalIgnoreCase)) setting.ProxyItem.EncryptProxyPassword = value;
                 else if (arg.Equals("/DISPFRM:true", StringComparison.OrdinalIgnoreCase)) Config.GetInstance().IsShowWaitingFrm = true;
             }
-            OutputLogsService.OutputSystemInfo(OutputLogsService.OutputLogType.DirectUpload, string.Join(" ", args));
+            OutputLogsService.OutputSystemInfo(OutputLogsService.OutputLogType.DirectUpload);
 
             var service = new UploadService(setting);
             // 設定の検証とアカウント確認 (未登録のデバイスはここで登録される)

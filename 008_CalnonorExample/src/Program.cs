@@ -35,10 +35,14 @@ namespace Calnonor.Example
                     item.BasicItem.UploadPath = Path.GetFullPath(args[3]);
                     item.TaskItem.IntervalTimeSpan = args.Length > 4 ? byte.Parse(args[4]) : UploadIntervalItems.Default().Id;
                     // 端末IDは保存済みの設定のものを引き継ぎ、なければ発行する (登録は初回のアップロードで行われる)
-                    item.DeviceId = settings.ReadXml()?.DeviceId;
-                    if (item.DeviceId.IsEmpty())
+                    var savedDeviceId = settings.ReadXml()?.DeviceId;
+                    if (savedDeviceId.IsEmpty())
                     {
                         item.PubishDeviceId();
+                    }
+                    else
+                    {
+                        item.DeviceId = savedDeviceId;
                     }
                     Console.WriteLine("WriteXml: {0} ({1})", settings.WriteXml(item), settings.DefaultSettingFilePath());
                     var read = settings.ReadXml();

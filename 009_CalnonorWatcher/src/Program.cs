@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
@@ -34,13 +35,22 @@ namespace Calnonor.DirectoryWatchService
             var remoteObject = new IpcRemoteObject();
             var watcher = new FileSystemWatcher(setting.BasicItem.UploadPath) { IncludeSubdirectories = true };
             FileSystemEventHandler changed = (sender, e) => remoteObject.Add(e.FullPath);
-            watcher.Created += changed;
+            // 作成・移動・名前変更で現れたフォルダは、その下のパスもすべて変更として伝える
+            Action<string> appeared = path =>
+            {
+                remoteObject.Add(path);
+                if (Directory.Exists(path))
+                {
+                    foreach (var child in Directory.EnumerateFileSystemEntries(path, "*", SearchOption.AllDirectories)) remoteObject.Add(child);
+                }
+            };
+            watcher.Created += (sender, e) => appeared(e.FullPath);
             watcher.Changed += changed;
             watcher.Deleted += changed;
             watcher.Renamed += (sender, e) =>
             {
                 remoteObject.Add(e.OldFullPath);
-                remoteObject.Add(e.FullPath);
+                appeared(e.FullPath);
             };
             watcher.EnableRaisingEvents = true;
 

@@ -22,7 +22,7 @@ namespace Calnonor.Tests
         internal static readonly string DeviceId = Calnonor.Domain.Repositories.Devices.DeviceId.Publish();
         private static readonly string ErrorLog = Path.Combine(SettingPathsStorageLocation.LogDirectoryPath, "Error.csv");
 
-        private static RegularlySettingItem Setting(string password, string folder)
+        internal static RegularlySettingItem Setting(string password, string folder)
         {
             var item = new RegularlySettingItem();
             item.BasicItem.UserId = "user02";
@@ -76,6 +76,7 @@ namespace Calnonor.Tests
             var setting = Setting("pass02", folder);
             Program("CalnonorUpload.exe", $"\"/CRED:{setting.BasicItem.EncryptSecretAccessKey}\" \"/DIR:{folder}\" \"/DEVICE:{DeviceId}\" /USER:user02");
             Assert.Equal(new[] { "PrivateCabinet/direct.txt" }, PrivateKeys());
+            Assert.DoesNotContain(setting.BasicItem.EncryptSecretAccessKey, File.ReadAllText(Path.Combine(SettingPathsStorageLocation.LogDirectoryPath, "CalnonorUpload.exe.log")));
         }
 
         [Fact]
@@ -105,6 +106,7 @@ namespace Calnonor.Tests
             Assert.True(tasks.TargetTaskStartUpConfirmation());
             Assert.True(tasks.DeleteUserTask());
             Assert.False(tasks.TargetTaskExists());
+            Assert.True(tasks.DeleteUserTask());
         }
 
         /// <summary>インストールフォルダ (テストの出力フォルダ) のプログラムを起動し、その出力を返す</summary>

@@ -1,13 +1,12 @@
 using System;
-using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
+using System.Threading;
 using Calnonor.DirectoryWatchService;
-using Calnonor.Domain.Models.Docab;
-using Calnonor.Domain.Models.Settings;
 using Calnonor.Domain.Repositories.Net;
 using Calnonor.Domain.Service;
 using Xunit;
@@ -47,11 +46,7 @@ namespace Calnonor.Tests
             try
             {
                 var folder = StandIn.Folder("a.txt", "b.txt");
-                var setting = new RegularlySettingItem();
-                setting.BasicItem.UserId = "user02";
-                setting.BasicItem.Password = "pass02";
-                setting.BasicItem.UploadPath = folder;
-                setting.DeviceId = UploadTests.DeviceId;
+                var setting = UploadTests.Setting("pass02", folder);
                 var run = $"\"/CRED:{setting.BasicItem.EncryptSecretAccessKey}\" \"/DIR:{folder}\" \"/DEVICE:{UploadTests.DeviceId}\" /USER:user02";
                 UploadTests.Program("CalnonorUpload.exe", run);
                 Assert.Equal(new[] { "PrivateCabinet/a.txt", "PrivateCabinet/b.txt" }, UploadTests.PrivateKeys());
@@ -72,6 +67,39 @@ namespace Calnonor.Tests
             {
                 RemotingServices.Disconnect(watcher);
                 ChannelServices.UnregisterChannel(channel);
+            }
+        }
+
+        [Fact]
+        public void FolderRenamedUnderTheRunningWatcherReachesTheCabinetWithItsFiles()
+        {
+            var folder = StandIn.Folder("a.txt", "s/b.txt", "s/t/c.txt");
+            var setting = UploadTests.Setting("pass02", folder);
+            Assert.True(new RegularlySettingService().WriteXml(setting));
+            var run = $"\"/CRED:{setting.BasicItem.EncryptSecretAccessKey}\" \"/DIR:{folder}\" \"/DEVICE:{UploadTests.DeviceId}\" /USER:user02";
+            // 常駐の監視プロセスはインストールフォルダ (bin/) のものを起動する (テストの出力フォルダに置くと、各アップロードが起動してしまう)
+            using (var process = Process.Start(new ProcessStartInfo(Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../bin/CalnonorWatcher.exe"))) { UseShellExecute = false }))
+            {
+                try
+                {
+                    var watcher = (IpcRemoteObject)Activator.GetObject(typeof(IpcRemoteObject), RemotingService.GetRemotingObjChanelUri());
+                    for (var i = 0; ; i++)
+                    {
+                        try { watcher.WatchReset(); break; }
+                        catch (RemotingException) when (i < 100) { Thread.Sleep(200); }
+                    }
+                    UploadTests.Program("CalnonorUpload.exe", run);
+                    Assert.Equal(new[] { "PrivateCabinet/a.txt", "PrivateCabinet/s/", "PrivateCabinet/s/b.txt", "PrivateCabinet/s/t/", "PrivateCabinet/s/t/c.txt" }, UploadTests.PrivateKeys());
+
+                    Directory.Move(Path.Combine(folder, "s"), Path.Combine(folder, "s2"));
+                    Thread.Sleep(2000);
+                    UploadTests.Program("CalnonorUpload.exe", run);
+                    Assert.Equal(new[] { "PrivateCabinet/a.txt", "PrivateCabinet/s2/", "PrivateCabinet/s2/b.txt", "PrivateCabinet/s2/t/", "PrivateCabinet/s2/t/c.txt" }, UploadTests.PrivateKeys());
+                }
+                finally
+                {
+                    process.Kill();
+                }
             }
         }
     }

@@ -116,7 +116,7 @@ namespace Calnonor.Domain.Service
             {
                 // Every running watcher process with this name is killed, not only one started by
                 // this user session, so that exactly one instance runs after the restart.
-                var workProcessdList = Process.GetProcessesByName(Config.GetInstance().DirectoryWatcherExeName);
+                var workProcessdList = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(Config.GetInstance().DirectoryWatcherExeName));
                 foreach (var proc in workProcessdList)
                 {
                     proc.Kill();

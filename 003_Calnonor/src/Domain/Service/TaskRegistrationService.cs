@@ -144,9 +144,9 @@ namespace Calnonor.Domain.Service
                 {
                     using (var taskFolder = service.GetFolder(Config.GetInstance().TaskFolderName))
                     {
-                        // The second argument makes DeleteTask not throw when the task is already
+                        // The second argument (false) makes DeleteTask not throw when the task is already
                         // gone.
-                        taskFolder.DeleteTask(defaultUserTaskName, true);
+                        taskFolder.DeleteTask(defaultUserTaskName, false);
                     }
                 }
 
