@@ -74,7 +74,7 @@ namespace Calnonor.Tests
         {
             var folder = StandIn.Folder("direct.txt");
             var setting = Setting("pass02", folder);
-            Program("CalnonorUpload.exe", $"\"/CRED:{setting.BasicItem.EncryptSecretAccessKey}\" \"/DIR:{folder}\" \"/DEVICE:{DeviceId}\" /USER:user02");
+            DirectUpload(setting);
             Assert.Equal(new[] { "PrivateCabinet/direct.txt" }, PrivateKeys());
             Assert.DoesNotContain(setting.BasicItem.EncryptSecretAccessKey, File.ReadAllText(Path.Combine(SettingPathsStorageLocation.LogDirectoryPath, "CalnonorUpload.exe.log")));
         }
@@ -84,7 +84,7 @@ namespace Calnonor.Tests
         {
             var before = File.Exists(ErrorLog) ? File.ReadAllLines(ErrorLog).Length : 0;
             var setting = Setting("wrong", StandIn.Folder("x.txt"));
-            Program("CalnonorUpload.exe", $"\"/CRED:{setting.BasicItem.EncryptSecretAccessKey}\" \"/DIR:{setting.BasicItem.UploadPath}\" \"/DEVICE:{DeviceId}\" /USER:user02");
+            DirectUpload(setting);
             var row = File.ReadAllLines(ErrorLog, Encoding.GetEncoding("shift_jis")).Skip(before).Single();
             Assert.Contains("\"SignatureDoesNotMatch\"", row);
         }
@@ -108,6 +108,10 @@ namespace Calnonor.Tests
             Assert.False(tasks.TargetTaskExists());
             Assert.True(tasks.DeleteUserTask());
         }
+
+        /// <summary>今すぐ実行と同じ個別の引数 (/CRED /DIR /DEVICE /USER) で定期アップロードを実行する</summary>
+        internal static string DirectUpload(RegularlySettingItem setting) =>
+            Program("CalnonorUpload.exe", $"\"/CRED:{setting.BasicItem.EncryptSecretAccessKey}\" \"/DIR:{setting.BasicItem.UploadPath}\" \"/DEVICE:{DeviceId}\" /USER:user02");
 
         /// <summary>インストールフォルダ (テストの出力フォルダ) のプログラムを起動し、その出力を返す</summary>
         internal static string Program(string exe, string arguments)

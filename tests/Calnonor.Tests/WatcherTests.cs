@@ -47,20 +47,19 @@ namespace Calnonor.Tests
             {
                 var folder = StandIn.Folder("a.txt", "b.txt");
                 var setting = UploadTests.Setting("pass02", folder);
-                var run = $"\"/CRED:{setting.BasicItem.EncryptSecretAccessKey}\" \"/DIR:{folder}\" \"/DEVICE:{UploadTests.DeviceId}\" /USER:user02";
-                UploadTests.Program("CalnonorUpload.exe", run);
+                UploadTests.DirectUpload(setting);
                 Assert.Equal(new[] { "PrivateCabinet/a.txt", "PrivateCabinet/b.txt" }, UploadTests.PrivateKeys());
 
                 // a.txt はサーバからだけ消す。監視が b.txt の変更だけを伝える間は a.txt は送られない
                 Assert.True(DocabOperator.GetInstance().DeleteObject(setting, "user02", "PrivateCabinet/a.txt").IsSuccess);
                 File.WriteAllText(Path.Combine(folder, "b.txt"), "changed");
                 watcher.Add(Path.Combine(folder, "b.txt"));
-                UploadTests.Program("CalnonorUpload.exe", run);
+                UploadTests.DirectUpload(setting);
                 Assert.Equal(new[] { "PrivateCabinet/b.txt" }, UploadTests.PrivateKeys());
                 Assert.Equal("7", DocabOperator.GetInstance().HeadObject(setting, "user02", "PrivateCabinet/b.txt").HeadObjectHeadder.Size);
 
                 watcher.WatchReset();
-                UploadTests.Program("CalnonorUpload.exe", run);
+                UploadTests.DirectUpload(setting);
                 Assert.Equal(new[] { "PrivateCabinet/a.txt", "PrivateCabinet/b.txt" }, UploadTests.PrivateKeys());
             }
             finally
@@ -76,7 +75,6 @@ namespace Calnonor.Tests
             var folder = StandIn.Folder("a.txt", "s/b.txt", "s/t/c.txt");
             var setting = UploadTests.Setting("pass02", folder);
             Assert.True(new RegularlySettingService().WriteXml(setting));
-            var run = $"\"/CRED:{setting.BasicItem.EncryptSecretAccessKey}\" \"/DIR:{folder}\" \"/DEVICE:{UploadTests.DeviceId}\" /USER:user02";
             // 常駐の監視プロセスはインストールフォルダ (bin/) のものを起動する (テストの出力フォルダに置くと、各アップロードが起動してしまう)
             using (var process = Process.Start(new ProcessStartInfo(Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../bin/CalnonorWatcher.exe"))) { UseShellExecute = false }))
             {
@@ -88,12 +86,12 @@ namespace Calnonor.Tests
                         try { watcher.WatchReset(); break; }
                         catch (RemotingException) when (i < 100) { Thread.Sleep(200); }
                     }
-                    UploadTests.Program("CalnonorUpload.exe", run);
+                    UploadTests.DirectUpload(setting);
                     Assert.Equal(new[] { "PrivateCabinet/a.txt", "PrivateCabinet/s/", "PrivateCabinet/s/b.txt", "PrivateCabinet/s/t/", "PrivateCabinet/s/t/c.txt" }, UploadTests.PrivateKeys());
 
                     Directory.Move(Path.Combine(folder, "s"), Path.Combine(folder, "s2"));
                     Thread.Sleep(2000);
-                    UploadTests.Program("CalnonorUpload.exe", run);
+                    UploadTests.DirectUpload(setting);
                     Assert.Equal(new[] { "PrivateCabinet/a.txt", "PrivateCabinet/s2/", "PrivateCabinet/s2/b.txt", "PrivateCabinet/s2/t/", "PrivateCabinet/s2/t/c.txt" }, UploadTests.PrivateKeys());
                 }
                 finally

@@ -160,11 +160,12 @@ namespace Calnonor.Domain.Repositories.Copy
                     {
                         // This turns the remote key into a path relative to the local folder. For
                         // example, with docabFolderKey "cab/dir/" and key "cab/dir/a/b.txt", this
-                        // gives "a/b.txt", and the next line turns it into the platform's form ("a\b.txt" on Windows). The key must
-                        // start with docabFolderKey and be at least as long, or Substring gives
-                        // the wrong part or throws.
+                        // gives "a/b.txt", and the next line turns it into the platform's form
+                        // ("a\b.txt" on Windows). The key must start with docabFolderKey and be at
+                        // least as long, or Substring gives the wrong part or throws.
                         string preProcess = cd.Key.Substring(docabFolderKey.Length).Trim('/');
-                        // The platform's separator is the separator from here on, so invalidStr leaves it out.
+                        // The platform's separator is the separator from here on, so invalidStr
+                        // leaves it out.
                         // Without that, every nested key would count as invalid and be deleted.
                         var cmpStr = preProcess.Replace('/', Path.DirectorySeparatorChar);
                         string compareKey = string.Empty;
