@@ -37,7 +37,7 @@ namespace Calnonor.CopyTool
             // runs can be told apart.
             GlobalContext.Properties["pid"] = Process.GetCurrentProcess().Id;
             logger = LogManager.GetLogger(typeof(CompositeRollingFileAppender));
-            logger.InfoFormat("【実行時引数】:{0}", Environment.CommandLine);
+            OutputLogsService.OutputArgumentsLogs(args);
 
             // Windows Formsアプリケーションの例外処理
             Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(
@@ -212,10 +212,10 @@ namespace Calnonor.CopyTool
                     Console.WriteLine();
                     break;
                 }
-                else
+                else if (ck.KeyChar != '\0')
                 {
-                    // Every other key, including control keys, is appended with its KeyChar, so
-                    // arrow or function keys add a character too.
+                    // Every other key with a character is appended; arrow and function keys have
+                    // none and are ignored.
                     Console.Write("*");
                     pword.Append(ck.KeyChar);
                 }
@@ -318,8 +318,8 @@ namespace Calnonor.CopyTool
                           .Append("ユーザ情報\t：")
                           .AppendFormat("{0}{1} ", "/USER:", item.BasicItem.UserId)
                           .AppendLine(item.BasicItem.Password.IsNotEmpty() ?
-                            string.Format("{0}{1} ", "/PASS:", item.BasicItem.Password) :
-                            string.Format("{0}{1} ", "/CRED:", item.BasicItem.SecretAccessKey))
+                            string.Format("{0}{1} ", "/PASS:", "****") :
+                            string.Format("{0}{1} ", "/CRED:", "****"))
                           .Append("オプション\t：")
                           .AppendIf(item.ParameterItem.IsE, string.Format("{0} ", "/E"))
                           .AppendIf(item.ParameterItem.IsPurge, string.Format("{0} ", "/PURGE"))
@@ -331,7 +331,7 @@ namespace Calnonor.CopyTool
                           .AppendIf(item.ProxyItem.ProxyAccountId.IsNotEmpty(),
                             string.Format("{0}{1} ", "/PROXYUSER:", item.ProxyItem.ProxyAccountId))
                           .AppendIf(item.ProxyItem.ProxyPassword.IsNotEmpty(),
-                            string.Format("{0}{1} ", "/PROXYPASS:", item.ProxyItem.ProxyPassword))
+                            string.Format("{0}{1} ", "/PROXYPASS:", "****"))
                           .AppendIf(item.ExcludeItem.Xd.Count > 0,
                             string.Format("{0} {1} ", "/XD", string.Join(@", ", item.ExcludeItem.Xd)))
                           .AppendIf(item.ExcludeItem.Xf.Count > 0,

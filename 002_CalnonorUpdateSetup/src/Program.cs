@@ -11,13 +11,15 @@ namespace Calnonor.Update.Setup
         {
             try
             {
-                // Resolved against the working directory, not the executable's folder, so
-                // launching from elsewhere looks for update.exe there.
-                string updateExe = Path.Combine(Directory.GetCurrentDirectory(), "update.exe");
+                // Resolved against the launcher's own folder, so launching from a shortcut or
+                // another folder still starts the update.exe shipped beside it.
+                string updateExe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update.exe");
                 Console.WriteLine("どこコピーのアップデートを実行中です。");
                 
                 ProcessStartInfo processStartInfo = new ProcessStartInfo();
                 processStartInfo.FileName = updateExe;
+                // update.exe reads the update package from its working directory, the same folder.
+                processStartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory;
                 // RunAs asks Windows for elevation; with the .NET Framework default of
                 // UseShellExecute true the shell honours it.
                 processStartInfo.Verb = "RunAs";

@@ -4,6 +4,7 @@ using Calnonor.Domain.Models.Configuration;
 using Calnonor.Domain.Models.Settings;
 using Calnonor.Domain.Repositories.Copy;
 using Calnonor.Domain.Service;
+using Calnonor.Utilities.Commmon;
 using Xunit;
 
 namespace Calnonor.Tests
@@ -101,6 +102,18 @@ namespace Calnonor.Tests
             Assert.Contains("signature", Message(src, "DOCAB:cab", "/USER:user01", "/PASS:wrong"));
             Assert.Equal("指定されたどこキャビフォルダが存在しませんでした。", Message(src, "DOCAB:cab/" + Guid.NewGuid().ToString("N"), "/USER:user01", "/PASS:pass01"));
             Assert.Equal("有効などこキャビフォルダが指定されていません。", Message(src, "DOCAB:", "/USER:user01", "/PASS:pass01"));
+        }
+
+        [Fact]
+        public void ProgramShowsAndLogsNoPassword()
+        {
+            var output = UploadTests.Program("calnonor.exe", $"{StandIn.Folder("a.txt")} DOCAB:cab /USER:user01 /CRED:SECRETKEY1 /PROXYUSER:pu /PROXYPASS:PROXYSECRET1");
+            Assert.Contains("/CRED:****", output);
+            Assert.DoesNotContain("SECRETKEY1", output);
+            Assert.DoesNotContain("PROXYSECRET1", output);
+            var log = File.ReadAllText(Path.Combine(SettingPathsStorageLocation.LogDirectoryPath, "calnonor.exe.log"));
+            Assert.DoesNotContain("SECRETKEY1", log);
+            Assert.DoesNotContain("PROXYSECRET1", log);
         }
 
         [Fact]

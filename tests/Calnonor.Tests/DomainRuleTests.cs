@@ -1,8 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Security;
 using System.Xml;
 using Calnonor.Domain.Models.Docab;
+using Calnonor.Domain.Models.ExecutionHistory;
+using Calnonor.Domain.Repositories.IO;
+using Calnonor.Domain.Repositories.Net;
 using Calnonor.Domain.Models.Sqlite;
 using Calnonor.Domain.Repositories.Authorization;
 using Calnonor.Domain.Service;
@@ -71,6 +76,32 @@ namespace Calnonor.Tests
             var error = new XmlDocument();
             error.LoadXml("<Error><Code>NoSuchBucket</Code></Error>");
             Assert.False(new ListBucketResult(error).IsSuccess);
+            Assert.False(new ContentsData().CanWrite());
+        }
+
+        [Fact]
+        public void DeviceRequestsReportFailureAndLeaveCertificateChecksInForce()
+        {
+            var device = new DeviceOperator(true);
+            device.GetDeviceInfo(UploadTests.Setting("pass02", "/"));
+            var callback = ServicePointManager.ServerCertificateValidationCallback;
+            Assert.False(callback != null && callback(null, null, null, SslPolicyErrors.RemoteCertificateChainErrors));
+            Assert.False(device.DeleteDeviceInfo(UploadTests.Setting("wrong", "/")).IsSuccess);
+        }
+
+        [Fact]
+        public void CsvLinesAndDatedLogFilesAreRead()
+        {
+            var folder = StandIn.Folder();
+            var csv = Path.Combine(folder, "a.csv");
+            File.WriteAllText(csv, "a,b\nc,d\n");
+            Assert.Equal(new[] { "a,b", "c,d" }, CsvReader.ReadCSVDataToLineList(csv, ","));
+
+            File.WriteAllText(Path.Combine(folder, "Operation.csv.20250105.log"), "");
+            File.WriteAllText(Path.Combine(folder, "Operation.csv.old.log"), "");
+            var items = new TimeWithinItems();
+            items.SettingItems(Path.Combine(folder, "Operation.csv"), "Operation.csv");
+            Assert.Equal(new[] { new DateTime(2025, 1, 5) }, items.Items.FindAll(i => i.IsInForce).ConvertAll(i => i.OutputDate));
         }
 
         [Fact]

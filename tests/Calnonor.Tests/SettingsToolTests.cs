@@ -62,6 +62,8 @@ namespace Calnonor.Tests
             Assert.StartsWith("不正な引数が検出されました。", message);
             Assert.True(ExcludeFileOptionValidator.Validate("sub\\a.txt", ref message));
             Assert.False(ExcludeFileOptionValidator.Validate("sub\\*.txt", ref message));
+            Assert.Equal(string.Empty, PathValidator.Validate("result.csv", "出力ファイル", PathValidator.ValidateType.FilePath));
+            Assert.NotEqual(RuleSetNames.ConfigSettings, RuleSetNames.DococardSettings);
 
             var wrong = StandIn.Account();
             wrong.BasicItem.Password = "wrong";

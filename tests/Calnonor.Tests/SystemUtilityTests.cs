@@ -1,3 +1,4 @@
+using System;
 using Calnonor.Utilities.Utilities;
 using Xunit;
 
@@ -18,6 +19,13 @@ namespace Calnonor.Tests
         public void WildCardPatternMatchesFileNames(string pattern, string name, bool expected)
         {
             Assert.Equal(expected, new WildCardMatcherUtility(pattern).IsMatch(name));
+        }
+
+        [Fact]
+        public void AppendLineIfJoinsTheValuesOnOneLine()
+        {
+            var text = new System.Text.StringBuilder().AppendLineIf(true, "a", "b").AppendLineIf(false, "c").ToString();
+            Assert.Equal("ab" + Environment.NewLine, text);
         }
     }
 }

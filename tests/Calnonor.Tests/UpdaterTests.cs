@@ -116,6 +116,18 @@ namespace Calnonor.Tests
         }
 
         [Fact]
+        public void LauncherStartsTheUpdaterBesideItFromAnotherFolder()
+        {
+            var package = StandIn.Folder();
+            File.Copy(Path.GetFullPath(Path.Combine(Bin, "../../../bin/CalnonorUpdateSetup.exe")), Path.Combine(package, "CalnonorUpdateSetup.exe"));
+            File.WriteAllText(Path.Combine(package, "update.exe"), "#!/bin/sh\npwd > started\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(package, "update.exe")).WaitForExit();
+            var info = new System.Diagnostics.ProcessStartInfo(Path.Combine(package, "CalnonorUpdateSetup.exe")) { UseShellExecute = false, WorkingDirectory = "/" };
+            System.Diagnostics.Process.Start(info).WaitForExit();
+            Assert.Equal(package, File.ReadAllText(Path.Combine(package, "started")).Trim());
+        }
+
+        [Fact]
         public void OnlyListedConfigItemsThatOccurOnceAreCarriedOver()
         {
             var root = StandIn.Folder();

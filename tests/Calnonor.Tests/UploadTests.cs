@@ -109,6 +109,39 @@ namespace Calnonor.Tests
             Assert.True(tasks.DeleteUserTask());
         }
 
+        [Fact]
+        public void TaskRunNowStartsOnlyThisUsersTask()
+        {
+            var root = StandIn.Folder();
+            Environment.SetEnvironmentVariable("TASKSCHEDULER_ROOT", root);
+            var marker = Path.Combine(root, "other-ran");
+            using (var service = new TaskService())
+            {
+                var definition = service.NewTask();
+                definition.Actions.Add(new ExecAction("/usr/bin/touch", marker, root));
+                service.RootFolder.RegisterTaskDefinition("Calnonor\\CalnonorUpload_other", definition);
+            }
+            new TaskRegistrationService().ImmediatelyExecution();
+            System.Threading.Thread.Sleep(1000);
+            Assert.False(File.Exists(marker));
+        }
+
+        [Fact]
+        public void SavedProxySwitchesAreReadBack()
+        {
+            var setting = Setting("pass02", StandIn.Folder());
+            setting.ProxyItem.UseSettingProxy = true;
+            setting.ProxyItem.ProxyAddress = "localhost";
+            setting.ProxyItem.ProxyPort = 8080;
+            setting.ProxyItem.UseProxyAuthorization = true;
+            setting.ProxyItem.ProxyAccountId = "proxyuser";
+            setting.ProxyItem.ProxyPassword = "proxypass";
+            Assert.True(new RegularlySettingService().WriteXml(setting));
+            var read = new RegularlySettingService().ReadXmlToRegularlySettingItem();
+            Assert.True(read.ProxyItem.UseSettingProxy);
+            Assert.True(read.ProxyItem.UseProxyAuthorization);
+        }
+
         /// <summary>今すぐ実行と同じ個別の引数 (/CRED /DIR /DEVICE /USER) で定期アップロードを実行する</summary>
         internal static string DirectUpload(RegularlySettingItem setting) =>
             Program("CalnonorUpload.exe", $"\"/CRED:{setting.BasicItem.EncryptSecretAccessKey}\" \"/DIR:{setting.BasicItem.UploadPath}\" \"/DEVICE:{DeviceId}\" /USER:user02");

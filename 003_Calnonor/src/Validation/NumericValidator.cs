@@ -85,9 +85,9 @@ namespace Calnonor.Validation
           return false;
         }
 
-        // The raw input length is checked, so a minus sign or leading zeros count as digits: "-12"
-        // with integerDigit 2 fails.
-        if (value.DefaultString().Length > integerDigit)
+        // The input length without its minus sign is checked, so leading zeros count as digits:
+        // "-12" with integerDigit 2 passes, "012" fails.
+        if (value.DefaultString().TrimStart('-').Length > integerDigit)
         {
           return false;
         }

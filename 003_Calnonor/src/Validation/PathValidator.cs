@@ -68,8 +68,9 @@ namespace Calnonor.Validation
                     return !Config.GetInstance().ContainsDisallowFolderNames(value);
                 case ValidateType.FilePath:
                     // For a file path, only the containing folders are checked, not the file name
-                    // itself.
+                    // itself. A bare file name or a root has no folder to check.
                     target = Path.GetDirectoryName(value);
+                    if (string.IsNullOrEmpty(target)) { return true; }
                     break;
                 case ValidateType.FolderPath:
                     target = value;

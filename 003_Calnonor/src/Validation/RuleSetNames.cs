@@ -10,11 +10,7 @@ namespace Calnonor.Validation
     {
         public static readonly RuleSetNames RegularlyUploadSettings = new RuleSetNames(RuleSetNamesEnum.RegularlyUploadSettings);
         public static readonly RuleSetNames ConfigSettings = new RuleSetNames(RuleSetNamesEnum.ConfigSettings);
-        /// <summary>
-        /// DococardSettings is built from the ConfigSettings member, so it compares equal to
-        /// ConfigSettings and shares its ToString and DisplayName.
-        /// </summary>
-        public static readonly RuleSetNames DococardSettings = new RuleSetNames(RuleSetNamesEnum.ConfigSettings);
+        public static readonly RuleSetNames DococardSettings = new RuleSetNames(RuleSetNamesEnum.DococardSettings);
 
         private readonly RuleSetNamesEnum value;
 

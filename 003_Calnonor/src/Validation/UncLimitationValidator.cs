@@ -20,11 +20,11 @@ namespace Calnonor.Validation
             // are accepted.
             if (!isUncOnly && isUnc)
             {
-                errorMessage = Domain.Properties.Resources.ErrorMessageUncNGTemplate;
+                errorMessage = string.Format(Domain.Properties.Resources.ErrorMessageUncNGTemplate, displayName);
             }
             else if (isUncOnly && !isUnc)
             {
-                errorMessage = Domain.Properties.Resources.ErrorMessageUncOnlyTemplate;
+                errorMessage = string.Format(Domain.Properties.Resources.ErrorMessageUncOnlyTemplate, displayName);
             }
             return errorMessage;
         }

@@ -198,6 +198,7 @@ namespace Calnonor.ConfigSetings.Forms
             var service = new ConfigSettingService();
 
             ConfigSettingItem item = null;
+            var isReadFailed = false;
             try
             {
                 try
@@ -208,7 +209,7 @@ namespace Calnonor.ConfigSetings.Forms
                     if (item == null)
                     {
                         item = new ConfigSettingItem();
-                        this.btnExec.Enabled = false;
+                        isReadFailed = true;
                         SystemMessageBox.ShowDialogError(Resources.ErrorMessageReadXml);
                         return;
                     }
@@ -216,6 +217,8 @@ namespace Calnonor.ConfigSetings.Forms
                 catch (Exception ex)
                 {
                     Logger.Error(ex.Message, ex);
+                    item = new ConfigSettingItem();
+                    isReadFailed = true;
                 }
                 finally
                 {
@@ -226,6 +229,12 @@ namespace Calnonor.ConfigSetings.Forms
                     this.rbtnUpload.Checked = false;
                     this.rbtnDownLoad.Checked = false;
                     this.SetValue(item);
+                    // SetValue enables the execute button; a file that could not be read keeps it
+                    // disabled.
+                    if (isReadFailed)
+                    {
+                        this.btnExec.Enabled = false;
+                    }
                     // Runs even when the read failed, so the title and the overwrite-save target
                     // follow the file just chosen.
                     this.SetSavePath(filePath);
@@ -950,8 +959,9 @@ namespace Calnonor.ConfigSetings.Forms
         {
             if (string.IsNullOrEmpty(this.savePath))
             {
-                // 新規保存のように振舞う
+                // 新規保存のように振舞う。保存できたときだけ保存先が設定される
                 this.SaveFile();
+                return !string.IsNullOrEmpty(this.savePath);
             }
             else
             {
@@ -1396,11 +1406,11 @@ namespace Calnonor.ConfigSetings.Forms
             validators.Add(ControlValidator.Create(this.txtCloudPswd, RuleSetNames.ConfigSettings, () => RequiredValiator.Validate(this.txtCloudPswd.Text, this.lblCloudPswd.Text)));
             validators.Add(this.txtSourcePathRequiredUploadValiator = ControlValidator.Create(this.txtSourcePath, RuleSetNames.ConfigSettings, () => ExistsLocalFolderValidator.Validate(this.rbtnUpload.Checked, this.txtSourcePath.Text, this.lblSourcePath.Text)));
             // This initial state is replaced as soon as a direction radio handler runs.
-            this.txtSourcePathRequiredUploadValiator.EnabledChange(!this.rbtnUpload.Checked);
+            this.txtSourcePathRequiredUploadValiator.EnabledChange(this.rbtnUpload.Checked);
             validators.Add(this.txtDestinationPathRequiredUploadValiator = ControlValidator.Create(this.txtDestinationPath, RuleSetNames.ConfigSettings, () => RequiredValiator.Validate(this.txtDestinationPath.Text, Resources.ErrorMessageSelectedFolderRequiredTemplate, this.lblDestinationPath.Text)));
-            this.txtDestinationPathRequiredUploadValiator.EnabledChange(!this.rbtnUpload.Checked);
+            this.txtDestinationPathRequiredUploadValiator.EnabledChange(this.rbtnUpload.Checked);
             validators.Add(this.txtDestinationPathRequiredDownloadValiator = ControlValidator.Create(this.txtDestinationPath, RuleSetNames.ConfigSettings, () => ExistsLocalFolderValidator.Validate(this.rbtnUpload.Checked, this.txtDestinationPath.Text, this.lblDestinationPath.Text)));
-            this.txtDestinationPathRequiredDownloadValiator.EnabledChange(!this.rbtnDownLoad.Checked);
+            this.txtDestinationPathRequiredDownloadValiator.EnabledChange(this.rbtnDownLoad.Checked);
 
             validators.Add(this.proxyRequiredValiatorAddress = ControlValidator.Create(this.txtSettingAddress, RuleSetNames.ConfigSettings, () => RequiredValiator.Validate(this.txtSettingAddress.Text, errorMessageTemplate, this.lblSettingAddress.Text, 256)));
             validators.Add(this.proxyRequiredValiatorPort = ControlValidator.Create(this.txtSettingPort, RuleSetNames.ConfigSettings, () => RequiredValiator.Validate(this.txtSettingPort.Text, portErrorMessageTemplate, this.lblSettingPort.Text, 5)));

@@ -146,8 +146,9 @@ namespace Calnonor.ConfigSetings.Forms
 			// バケット不正チェック
 			if (!listTopResult.IsSuccess || listTopResult.ListCommonPrefixResult.CommonPrefixList.Count == 0)
 			{
-				SystemMessageBox.ShowDialogError(listTopResult.ErrorData.ErrorMessage);
+				SystemMessageBox.ShowDialogError(listTopResult.ErrorData?.ErrorMessage);
 				this.Close();
+				return;
 			}
 
 			// 最上位フォルダー情報リスト
@@ -259,6 +260,12 @@ namespace Calnonor.ConfigSetings.Forms
 						{
 							this.tvDocabi.Nodes.Remove(topNode.Nodes[0]);
 							topElem.HasDummy = false;
+						}
+
+						if (docabi != null && !docabi.IsSuccess)
+						{
+							SystemMessageBox.ShowDialogError(docabi.ErrorData.ErrorMessage);
+							return;
 						}
 
 						if (docabi != null)
@@ -407,7 +414,7 @@ namespace Calnonor.ConfigSetings.Forms
 						else
 						{
 							// ファイル階層の深さにおいて、FullPathと差分の文字列を取り出しノードを作成する。
-							var newNodeName = contentsData.Key.Replace(node.FullPath.Replace(NodeFullPathSplit, ContentsDataSplit.ToString()), string.Empty).Replace(ContentsDataSplit.ToString(), string.Empty);
+							var newNodeName = contentsData.Key.Substring(node.FullPath.Replace(NodeFullPathSplit, ContentsDataSplit.ToString()).Length).Replace(ContentsDataSplit.ToString(), string.Empty);
 
 							// 入れ子データを検索して、ない場合だけ加えたい。
 							if (!this.SetNode(contentsData, node.Nodes))
@@ -576,6 +583,11 @@ namespace Calnonor.ConfigSetings.Forms
 
 					// 直下のフォルダーを取得する。
 					var listTopResult = service.GetOnlyHierarchyDocabListResult(this.bucket, prefix);
+					if (!listTopResult.IsSuccess)
+					{
+						SystemMessageBox.ShowDialogError(listTopResult.ErrorData.ErrorMessage);
+						return;
+					}
 
 					// 直下のフォルダーで回す
 					foreach (CommonPrefix item in listTopResult.ListCommonPrefixResult.CommonPrefixList.Values)

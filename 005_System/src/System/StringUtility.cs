@@ -82,7 +82,7 @@ namespace System
         /// <returns>文字列連結したStringBuilder</returns>
         public static StringBuilder AppendLineIf(this StringBuilder builder, bool predicate,
                                                  params string[] values)
-            => predicate ? builder.AppendLineValues(values).AppendLine() : builder;
+            => predicate ? builder.AppendValues(values).AppendLine() : builder;
 
         /// <summary>
         /// StringBuilder.Append を行う。

@@ -461,7 +461,7 @@ namespace Calnonor.Domain.Service
                     UseShellExecute = false
                 };
 
-                Process.Start(pInfo);
+                Process.Start(pInfo)?.Dispose();
 
                 return true;
             }

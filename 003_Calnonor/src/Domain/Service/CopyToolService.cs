@@ -1374,6 +1374,8 @@ namespace Calnonor.Domain.Service
                     }
                     else
                     {
+                        // 項目ごとに新しい結果を作る (前の項目の失敗を引き継がない)
+                        result = new DocabCopyActionResult(true) { DestPath = data.TargetPath };
                         if (data.IsDirectory())
                         {
                             result.Size = 0;
@@ -1455,7 +1457,7 @@ namespace Calnonor.Domain.Service
                 var isTarget = (!fileInfo.Exists) || content.Size != fileInfo.Length;
 
                 //日時チェック
-                if (!isTarget && content.ContentLastModifiedDate != DateTime.MinValue)
+                if (!isTarget && content.ContentLastModifiedDate != DateTime.MinValue && content.ContentLastModifiedDate != Config.GetInstance(Config.SystemType.None).GetErrorContentLastModifiedDate())
                 {
                     isTarget = HasDifferenceComparisonLastModifiedDate(content, fileInfo.LastWriteTime);
                 }
@@ -1685,6 +1687,8 @@ namespace Calnonor.Domain.Service
                     //基本的にはフォルダが先にくるので、ファイルより先にフォルダが生成される。
                     if (copyObjData.IsFolder())
                     {
+                        // フォルダごとに新しい結果を作る (前の項目の結果を使い回さない)
+                        result = new DocabCopyActionResult(true) { DestPath = copyObjData.TargetPath, SrcPath = contentData.Key };
                         try
                         {
                             var dirInfo = new DirectoryInfo(copyObjData.TargetPath);

@@ -20,7 +20,8 @@ namespace Calnonor.Domain.Service
 		{
 			// A new terminal ID is issued only when none is set. An existing ID is reused for
 			// every put, get and delete below.
-			if (System.Collections.Generic.CollectionUtility.IsEmpty(setting.DeviceId))
+			var isNewDeviceId = System.Collections.Generic.CollectionUtility.IsEmpty(setting.DeviceId);
+			if (isNewDeviceId)
 			{
 				setting.PubishDeviceId();
 			}
@@ -31,7 +32,7 @@ namespace Calnonor.Domain.Service
 			if (putResult.IsSuccess) return true;
 
 			// Only a duplicate-data error leads to the overwrite flow. Any other error ends
-			// registration and clears the ID issued above, so the next call issues a fresh one.
+			// registration and clears an ID issued above, so the next call issues a fresh one.
 			if (false == putResult.ErrorData.IsDataDuplicate())
 			{
 				// 登録失敗(不明なエラー)
@@ -43,8 +44,11 @@ namespace Calnonor.Domain.Service
 				}
 				SystemMessageBox.ShowDialogError(errorMessage);
 
-				// 登録していないので端末IDに設定された値をクリア
-				setting.DeviceId = null;
+				// 登録していないので、この呼び出しで発行した端末IDだけをクリア
+				if (isNewDeviceId)
+				{
+					setting.DeviceId = null;
+				}
 
 				return false;
 			}

@@ -111,7 +111,7 @@ namespace Calnonor.Domain.Service
             finally
             {
                 // The summary and console message are written even when an exception escaped. They
-                // rely on every path through Exec having assigned dococardResult first.
+                // rely on Exec, or SetTask when Exec throws, having assigned dococardResult first.
                 executeSummary.Stop();
                 OutputSummaly();
                 if (dococardResult.IsSuccess)
@@ -147,6 +147,8 @@ namespace Calnonor.Domain.Service
                 catch (Exception ex)
                 {
                     Logger.Error(ex.Message, ex);
+                    // Exec が結果を設定する前に例外で抜けた場合も、Execute が報告できる結果を残す
+                    dococardResult = dococardResult ?? new DococardGetDataResult(new DococardErrorData("名刺情報取得処理に失敗しました。", "", "", ""));
                     return false;
                 }
             });
@@ -223,7 +225,7 @@ namespace Calnonor.Domain.Service
             OutputMessage("対象データの情報を取得しています。");
             if (!GetCardData(isCanceled))
             {
-                dococardResult = new DococardGetDataResult(new DococardErrorData("名刺情報取得処理に失敗しました。", "", "", ""));
+                dococardResult = isCanceled() ? new DococardGetDataResult(DococardResult.ActionResultType.Cancel) : new DococardGetDataResult(new DococardErrorData("名刺情報取得処理に失敗しました。", "", "", ""));
                 return;
             }
 
@@ -235,11 +237,10 @@ namespace Calnonor.Domain.Service
                 return;
             }
 
-            // GetCardImage sets dococardResult itself, including partial failure, so only the true
-            // branch is handled here.
+            // GetCardImage sets dococardResult itself, including partial failure and cancel, so
+            // it is not overwritten here.
             if (GetCardImage(isCanceled))
             {
-                dococardResult = new DococardGetDataResult(DococardResult.ActionResultType.Success);
                 return;
             }
         }
@@ -338,7 +339,7 @@ namespace Calnonor.Domain.Service
 
                 if (dirInfo.Exists)
                 {
-                    result = DeleteDirectory(dirInfo, recycleOption, mes, cnt, maxCnt, isCanceled);
+                    result = DeleteDirectory(dirInfo, recycleOption, mes, cnt, maxCnt, isCanceled) && result;
                 }
 
                 return result;
@@ -600,6 +601,7 @@ namespace Calnonor.Domain.Service
                 // names, which the lookups below depend on.
                 if (!CsvReader.ReadCSVDataToDataTable(dt, Settings.OutputFilePath(), ",", true))
                 {
+                    dococardResult = new DococardGetDataResult(new DococardErrorData("名刺画像情報取得処理に失敗しました。", "", "", ""));
                     return false;
                 }
 
@@ -692,9 +694,11 @@ namespace Calnonor.Domain.Service
                                         Resources.ConsoleMessageForCopyFail);
                 }
 
-                // The method returns true even when some images failed. That outcome travels only
-                // through dococardResult, and Exec relies on it.
-                if (result)
+                // The method returns true even when some images failed or were canceled. That
+                // outcome travels only through dococardResult, and Exec relies on it.
+                if (isCanceled())
+                    dococardResult = new DococardGetDataResult(DococardResult.ActionResultType.Cancel);
+                else if (result)
                     dococardResult = new DococardGetDataResult(DococardResult.ActionResultType.Success);
                 else
                     dococardResult = new DococardGetDataResult(new DococardErrorData("名刺画像情報取得処理に失敗しました。", "", "", ""));

@@ -21,7 +21,7 @@ namespace Calnonor.Domain.Service
 
         private const string AppStrRequestIdKey = "x-appstr-request-id";
 
-        private static readonly string[] SecretArgumentPrefixes = { "/CRED:", "/PROXYPASS:" };
+        private static readonly string[] SecretArgumentPrefixes = { "/PASS:", "/CRED:", "/PROXYPASS:" };
 
         public enum OutputLogType
         {
@@ -344,10 +344,10 @@ namespace Calnonor.Domain.Service
 
                     Logger.InfoFormat("有効:{0}", trigger.Enabled);
                     Logger.InfoFormat("繰り返し間隔:{0}:{1}:{2}",
-                        trigger.Repetition.Interval.Hours, trigger.Repetition.Interval.Minutes, trigger.Repetition.Interval.Seconds);
+                        (int)trigger.Repetition.Interval.TotalHours, trigger.Repetition.Interval.Minutes, trigger.Repetition.Interval.Seconds);
 
                     Logger.InfoFormat("継続時間:{0}:{1}:{2}",
-                        trigger.Repetition.Duration.Hours, trigger.Repetition.Duration.Minutes, trigger.Repetition.Duration.Seconds);
+                        (int)trigger.Repetition.Duration.TotalHours, trigger.Repetition.Duration.Minutes, trigger.Repetition.Duration.Seconds);
 
                     tCounter++;
                 }

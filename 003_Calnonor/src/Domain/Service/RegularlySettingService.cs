@@ -8,6 +8,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Calnonor.Domain.Service
 {
@@ -120,14 +121,17 @@ namespace Calnonor.Domain.Service
                 foreach (var proc in workProcessdList)
                 {
                     proc.Kill();
+                    proc.Dispose();
                 }
 
                 //watch起動
-                var p = new Process();
-                p.StartInfo.FileName = Config.GetInstance().DirectoryWatcherExeName;
-                // Returns false when Start reuses an existing process instead of starting a new
-                // one; exceptions are logged and also give false.
-                return p.Start();
+                using (var p = new Process())
+                {
+                    p.StartInfo.FileName = Config.GetInstance().DirectoryWatcherExeName;
+                    // Returns false when Start reuses an existing process instead of starting a new
+                    // one; exceptions are logged and also give false.
+                    return p.Start();
+                }
 
             }
             catch (Exception ex)
@@ -200,9 +204,10 @@ namespace Calnonor.Domain.Service
         /// <returns></returns>
         private static string EscapeArgument(object value)
         {
-            // A null value becomes an empty string through ToSafeString. For example, a"b becomes
-            // a\"b.
-            return value.ToSafeString().Replace("\"", "\\\"");
+            // A null value becomes an empty string through ToSafeString. Backslashes in front of a
+            // quote or at the end are doubled so they cannot escape it. For example, a"b becomes
+            // a\"b and C:\dir\ becomes C:\dir\\.
+            return Regex.Replace(value.ToSafeString(), "(\\\\*)(\"|$)", m => m.Groups[1].Value + m.Groups[1].Value + (m.Groups[2].Value.Length > 0 ? "\\\"" : string.Empty));
         }
 
         /// <summary>

@@ -138,8 +138,8 @@ namespace Calnonor.Domain.Service
         {
             try
             {
-                // After a failure the whole database is dropped and reseeded from the template, so
-                // all stored records are lost.
+                // After a failure that no retry recovered, the whole database is dropped and
+                // reseeded from the template, so all stored records are lost.
                 if (errorFlag)
                 {
                     var dbInfo = new FileInfo(this.dbfilePath);
@@ -185,6 +185,8 @@ namespace Calnonor.Domain.Service
                     var adapter = new SqliteAdapter(conn);
                     item = adapter.SelectByKey(path);
                     conn.Close();
+                    // 成功したので、前の失敗で立てたフラグを下ろす
+                    errorFlag = false;
                 }
             }
             catch (Exception ex)
@@ -221,6 +223,8 @@ namespace Calnonor.Domain.Service
                         tran.Commit();
                     }
                     conn.Close();
+                    // 成功したので、前の失敗で立てたフラグを下ろす
+                    errorFlag = false;
                 }
             }
             catch (Exception ex)
@@ -266,6 +270,8 @@ namespace Calnonor.Domain.Service
                         adapter.Vacuum();
                     }
                     conn.Close();
+                    // 成功したので、前の失敗で立てたフラグを下ろす
+                    errorFlag = false;
                 }
             }
             catch (Exception ex)
@@ -300,6 +306,8 @@ namespace Calnonor.Domain.Service
                     // Same post-commit vacuum as in DeleByLimit.
                     adapter.Vacuum();
                     conn.Close();
+                    // 成功したので、前の失敗で立てたフラグを下ろす
+                    errorFlag = false;
                 }
             }
             catch (Exception ex)

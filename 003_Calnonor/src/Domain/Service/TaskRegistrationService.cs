@@ -219,16 +219,14 @@ namespace Calnonor.Domain.Service
                 //戻る用
                 var taskList = new List<TaskRegistrationItem>();
 
-                using (var service = new TaskService())
+                // The service and folder are not disposed here: the caller reads the returned
+                // collection, which stays bound to them.
+                var service = new TaskService();
+                var folder = service.GetFolder(Config.GetInstance().TaskFolderName);
+                // An empty pattern matches every task in the folder.
+                using (TaskCollection tasks = folder.GetTasks(new Regex("")))
                 {
-                    using (var folder = service.GetFolder(Config.GetInstance().TaskFolderName))
-                    {
-                        // An empty pattern matches every task in the folder.
-                        using (TaskCollection tasks = folder.GetTasks(new Regex("")))
-                        {
-                            return folder.GetTasks(new Regex(""));
-                        }
-                    }
+                    return folder.GetTasks(new Regex(""));
                 }
             }
             catch (Exception ex)
@@ -253,8 +251,11 @@ namespace Calnonor.Domain.Service
                     {
                         foreach (Task t in tasks)
                         {
-                            // Runs every task in the folder, not only this user's task.
-                            t.Run();
+                            // このユーザのタスクだけを実行する
+                            if (t.Name == defaultUserTaskName)
+                            {
+                                t.Run();
+                            }
                         }
                     }
                 }

@@ -43,8 +43,16 @@ namespace Calnonor.Update.Infrastructure.TaskScheduler
                                 unwrapped = Environment.ExpandEnvironmentVariables(unwrapped);
                             }
                             // A bare name such as "cmd.exe" gives an empty directory and is
-                            // skipped.
-                            var directoryPath = Path.GetDirectoryName(unwrapped);
+                            // skipped, and so is a command that is not a valid path.
+                            string directoryPath;
+                            try
+                            {
+                                directoryPath = Path.GetDirectoryName(unwrapped);
+                            }
+                            catch (ArgumentException)
+                            {
+                                continue;
+                            }
                             if (!string.IsNullOrWhiteSpace(directoryPath))
                             {
                                 dirs.Add(new DirectoryInfo(directoryPath));

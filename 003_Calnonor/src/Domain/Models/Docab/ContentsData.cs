@@ -34,24 +34,16 @@ namespace Calnonor.Domain.Models.Docab
         private string locked;
         private string deleted;
         private string ownerName;
-        private List<string> grantPermission;
+        private List<string> grantPermission = new List<string>();
         public enum ObjectTypeEnum {
             [Display(Name = "CABINET")]
             CABINET,
-            /// <summary>
-            /// FOLDER carries the display name "FILE", the same as FILE, so IsFolder and IsFile
-            /// both compare against "FILE" and give the same answer.
-            /// </summary>
-            [Display(Name = "FILE")]
+            [Display(Name = "FOLDER")]
             FOLDER,
             [Display(Name = "FILE")]
             FILE,
         }
 
-        /// <summary>
-        /// With this constructor grantPermission stays null, so CanRead, CanWrite and ToString
-        /// throw NullReferenceException.
-        /// </summary>
         public ContentsData() {
         }
 

@@ -52,9 +52,10 @@ namespace Calnonor.Domain.Models.ExecutionHistory
             // For a file "app.log.20240105.log" and logFileName "app.log", the suffix ".20240105"
             // is trimmed to "20240105", made "2024/01/05" and then parsed.
             DateTime tmp;
-            // Substring throws when the file name is shorter than logFileName, and Insert throws
-            // when fewer than six characters remain; those cases are not caught here.
-            if (DateTime.TryParse(Path.GetFileNameWithoutExtension(new FileInfo(this.FullPath).Name).Substring(logFileName.Length).Trim('.').Insert(6, "/").Insert(4, "/"), out tmp))
+            // Substring throws when the file name is shorter than logFileName. A suffix of fewer
+            // than six characters is not a date and marks the item as not in force.
+            string suffix = Path.GetFileNameWithoutExtension(new FileInfo(this.FullPath).Name).Substring(logFileName.Length).Trim('.');
+            if (suffix.Length >= 6 && DateTime.TryParse(suffix.Insert(6, "/").Insert(4, "/"), out tmp))
             {
                 this.OutputDate = tmp;
                 this.IsInForce = true;

@@ -704,10 +704,10 @@ namespace Calnonor.Domain.Repositories.Copy
             //初代親に行き着くまで判定
             foreach (var xd in csi.ExcludeItem.Xd)
             {
-                // An Xd entry also excludes a file when it is a case-insensitive prefix of the
-                // file's folder path. For example, "C:\work\tmp" excludes files in "C:\work\tmp2"
-                // as well.
-                result = !fi.Directory.FullName.ToLower().StartsWith(xd.ToLower()) && !this.ParentDirConformationXd(fi.Directory, xd);
+                // An Xd entry also excludes a file when it is the file's folder or one of its
+                // parents, compared case-insensitively by whole folder names. For example,
+                // "C:\work\tmp" excludes files in "C:\work\tmp\a" but not in "C:\work\tmp2".
+                result = !(fi.Directory.FullName + Path.DirectorySeparatorChar).ToLower().StartsWith(xd.ToLower().TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar) && !this.ParentDirConformationXd(fi.Directory, xd);
                 if (!result)
                 {
                     OperationLogger.Info(ExecutionHistoryService.GetSkipOperationLogData(Resources.SkipMessageExemptFile, fi.FullName));
@@ -990,9 +990,9 @@ namespace Calnonor.Domain.Repositories.Copy
         //親(同階層を含む)に対する除外適用処理
         private bool ParentDirConformationXd(DirectoryInfo di, string xd)
         {
-            // The walk stops at DestinationPath or at the drive root, where Parent is null.
-            // Neither DestinationPath nor anything above it is ever matched against xd.
-            if (di == null || String.Compare(di.FullName, this.ConfigSettingItem().SettingBasicItem.DestinationPath, true) == 0)
+            // The walk stops at the local copy folder or at the drive root, where Parent is null.
+            // Neither the local copy folder nor anything above it is ever matched against xd.
+            if (di == null || String.Compare(di.FullName, Path.GetFullPath(this.LocalDirectoryPath()), true) == 0)
             {
                 //指定されたディレクトリパス直下
                 return false;

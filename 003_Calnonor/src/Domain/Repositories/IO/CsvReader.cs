@@ -31,7 +31,7 @@ namespace Calnonor.Domain.Repositories.IO
         {
             try
             {
-                var tfp = new TextFieldParser(fileName, Encoding.GetEncoding("shift_jis"));
+                using var tfp = new TextFieldParser(fileName, Encoding.GetEncoding("shift_jis"));
 
                 tfp.TextFieldType = FieldType.Delimited;
                 tfp.SetDelimiters(delimiter);
@@ -96,7 +96,7 @@ namespace Calnonor.Domain.Repositories.IO
 
             try
             {
-                var tfp = new TextFieldParser(fileName, Encoding.GetEncoding("shift_jis"));
+                using var tfp = new TextFieldParser(fileName, Encoding.GetEncoding("shift_jis"));
                 tfp.TextFieldType = FieldType.Delimited;
                 tfp.SetDelimiters(delimiter);
                 tfp.HasFieldsEnclosedInQuotes = true;
@@ -116,7 +116,7 @@ namespace Calnonor.Domain.Repositories.IO
                             for (var i = 0; i < fields.Length; ++i)
                             {
                                 line.Append(fields[i]);
-                                line.AppendIf((fields.Length - 1 >= i), delimiter);
+                                line.AppendIf((fields.Length - 1 > i), delimiter);
                             }
 
                             list.Add(line.ToSafeString());
@@ -137,7 +137,7 @@ namespace Calnonor.Domain.Repositories.IO
                         for (var i = 0; i < fields.Length; ++i)
                         {
                             line.Append(fields[i]);
-                            line.AppendIf((fields.Length - 1 >= i), delimiter);
+                            line.AppendIf((fields.Length - 1 > i), delimiter);
                         }
 
                         list.Add(line.ToSafeString());
@@ -199,12 +199,18 @@ namespace Calnonor.Domain.Repositories.IO
                     while (!tfp.EndOfData)
                     {
                         var line = tfp.ReadFields();
+                        // 項目が足りない行は読み飛ばし、後の行は読み続ける
+                        if (line.Length < 9)
+                        {
+                            continue;
+                        }
                         var item = new ExecutionHistoryItems();
                         item.ColumnNameLevel = line[0];
                         item.ColumnNameOperation = line[1];
                         item.ColumnNameDatetime = DateTime.TryParse(line[2], out var resultDateTime) ? resultDateTime : DateTime.MinValue;
                         var tmpFolderPath = line[4];
-                        tmpFolderPath = tmpFolderPath.TrimStart(string.Format("{0}", Config.GetInstance(Config.SystemType.None).CabinetName).ToArray()).Trim('/').Trim('\\');
+                        var cabinetName = Config.GetInstance(Config.SystemType.None).CabinetName;
+                        tmpFolderPath = (tmpFolderPath.StartsWith(cabinetName) ? tmpFolderPath.Substring(cabinetName.Length) : tmpFolderPath).Trim('/').Trim('\\');
                         item.ColumnNameFolderPath = tmpFolderPath;
                         item.ColumnNameTargetPath = line[3].Trim('/').Trim('\\');
                         item.ColumnNameSize = decimal.TryParse(line[5], out var resultSize) ? resultSize : decimal.Zero;

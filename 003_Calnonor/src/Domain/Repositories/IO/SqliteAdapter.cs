@@ -21,14 +21,14 @@ namespace Calnonor.Domain.Repositories.IO
 
         public long SelectAllCount()
         {
-            var cmd = con.CreateCommand();
+            using var cmd = con.CreateCommand();
             cmd.CommandText = "SELECT COUNT(*) FROM T_FILE_DATA";
             return (long)cmd.ExecuteScalar();
         }
 
         public T_FILE_DATA SelectByKey(string key)
         {
-            var cmd = con.CreateCommand();
+            using var cmd = con.CreateCommand();
             cmd.CommandText = "SELECT * FROM T_FILE_DATA WHERE PATH = @path";
 
             cmd.Parameters.Add("path", DbType.String);
@@ -61,7 +61,7 @@ namespace Calnonor.Domain.Repositories.IO
         /// <returns></returns>
         public List<T_FILE_DATA> SelectByLimitDate(DateTime limitDate, long targetTopCount)
         {
-            var cmd = con.CreateCommand();
+            using var cmd = con.CreateCommand();
             cmd.CommandText = "SELECT * FROM T_FILE_DATA WHERE UPDATE_DATE < @limitDate ORDER BY UPDATE_DATE ASC LIMIT @targetTopCount";
 
             cmd.Parameters.Add("limitDate", DbType.Date);
@@ -98,7 +98,7 @@ namespace Calnonor.Domain.Repositories.IO
         /// <returns></returns>
         public List<T_FILE_DATA> Update(List<T_FILE_DATA> items)
         {
-            var cmd = con.CreateCommand();
+            using var cmd = con.CreateCommand();
             var noUpdateItems = new List<T_FILE_DATA>();
             foreach (var item in items)
             {
@@ -133,7 +133,7 @@ namespace Calnonor.Domain.Repositories.IO
         /// <param name="items"></param>
         public void Insert(List<T_FILE_DATA> items)
         {
-            var cmd = con.CreateCommand();
+            using var cmd = con.CreateCommand();
             foreach (var item in items)
             {
                 cmd.CommandText = "INSERT INTO T_FILE_DATA VALUES (@path, @size, @hash, @date, @update_date)";
@@ -162,7 +162,7 @@ namespace Calnonor.Domain.Repositories.IO
         /// <param name="items"></param>
         public void Delete(List<T_FILE_DATA> items)
         {
-            var cmd = con.CreateCommand();
+            using var cmd = con.CreateCommand();
             foreach (var item in items)
             {
                 cmd.CommandText = "DELETE FROM T_FILE_DATA WHERE PATH = @path";
@@ -182,7 +182,7 @@ namespace Calnonor.Domain.Repositories.IO
         /// </summary>
         public void Vacuum()
         {
-            var cmd = con.CreateCommand();
+            using var cmd = con.CreateCommand();
             cmd.CommandText = "VACUUM";
             cmd.ExecuteNonQuery();
 

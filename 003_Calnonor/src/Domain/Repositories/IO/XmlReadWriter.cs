@@ -118,7 +118,7 @@ namespace Calnonor.Domain.Repositories.IO
                             switch (childNode.Name)
                             {
                                 case "UseSettingProxy":
-                                    item.ProxyItem.UseSettingProxy = bool.TrueString == childNode.InnerText;
+                                    item.ProxyItem.UseSettingProxy = bool.TrueString.Equals(childNode.InnerText, StringComparison.OrdinalIgnoreCase);
                                     break;
                                 case "ProxyAddress":
                                     item.ProxyItem.ProxyAddress = childNode.InnerText;
@@ -131,7 +131,7 @@ namespace Calnonor.Domain.Repositories.IO
                                     item.ProxyItem.ProxyPort = int.Parse(childNode.InnerText);
                                     break;
                                 case "UseProxyAuthorization":
-                                    item.ProxyItem.UseProxyAuthorization = bool.TrueString == childNode.InnerText;
+                                    item.ProxyItem.UseProxyAuthorization = bool.TrueString.Equals(childNode.InnerText, StringComparison.OrdinalIgnoreCase);
                                     break;
                                 case "ProxyAccountId":
                                     item.ProxyItem.ProxyAccountId = childNode.InnerText;

@@ -121,7 +121,7 @@ namespace Calnonor.Domain.Repositories.Net
                 Logger.Info(OutputLogsService.OutputHttpBuketRequestHeaderLogs(webreq, setting.BasicItem.UserId));
                 // Only reaching the resource matters; the response body is not read. A non-success
                 // status raises WebException.
-                webreq.GetResponse();
+                webreq.GetResponse().Close();
                 Logger.Debug(string.Format("SecurityProtocol:{0}", ServicePointManager.SecurityProtocol));
                 result = new DococardGetResult(DococardResult.ActionResultType.Success);
             }
@@ -213,9 +213,9 @@ namespace Calnonor.Domain.Repositories.Net
                                 {
                                     result = new DococardGetResult(DococardResult.ActionResultType.Cancel);
                                     Logger.Info("ファイル取得中処理中に処理がキャンセルされました。");
-                                    // Deleting inside the using block runs while the FileStream is
-                                    // still open, so the delete may fail; TryDeleteFile logs that
-                                    // and carries on.
+                                    // The FileStream is closed first so the partial CSV can be
+                                    // deleted; TryDeleteFile logs a failure and carries on.
+                                    fileStream.Close();
                                     TryDeleteFile(setting.OutputFilePath());
                                     return result;
                                 }
@@ -641,6 +641,10 @@ namespace Calnonor.Domain.Repositories.Net
 					 );
 				 }
 				 return new DococardErrorData(Properties.Resources.ErrorMessageOfNetWorkAccess, "", "", "");
+            }
+            finally
+            {
+                response.Close();
             }
 		}
 

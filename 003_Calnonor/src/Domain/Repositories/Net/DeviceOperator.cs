@@ -96,6 +96,7 @@ namespace Calnonor.Domain.Repositories.Net
                 // URLの作成
                 string url = CreateURL();
                 HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
+                AccessInitialize(request);
 
                 request.Date = param.HeaderDate;
                 request.ContentType = param.ContentTypeValue;
@@ -206,6 +207,7 @@ namespace Calnonor.Domain.Repositories.Net
                 // URLの作成
                 string url = CreateURL();
                 HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
+                AccessInitialize(request);
 
                 request.Date = param.HeaderDate;
                 request.ContentType = param.ContentTypeValue;
@@ -321,6 +323,7 @@ namespace Calnonor.Domain.Repositories.Net
                 // URLの作成
                 string url = CreateURL();
                 HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
+                AccessInitialize(request);
 
                 request.Date = param.HeaderDate;
                 request.ContentType = param.ContentTypeValue;
@@ -362,7 +365,7 @@ namespace Calnonor.Domain.Repositories.Net
                 Logger.Error(OutputLogsService.OutputHttpRequestErrorLogs(result.ErrorData), ex);
             }
 
-            return result = new Pc1cabDeleteDeviceResult();
+            return result ?? new Pc1cabDeleteDeviceResult();
         }
 
         #endregion
@@ -524,6 +527,10 @@ namespace Calnonor.Domain.Repositories.Net
                 Logger.Error(catchedException.Message, catchedException);
                 return new DocabErrorData(Properties.Resources.ErrorMessageOfNetWorkAccess);
             }
+            finally
+            {
+                response.Close();
+            }
         }
         #endregion
 
@@ -534,9 +541,17 @@ namespace Calnonor.Domain.Repositories.Net
         /// </summary>
         private void AccessInitialize()
         {
+            // 証明書の検証はリクエストごとに AccessInitialize(HttpWebRequest) で設定する
+        }
+
+        /// <summary>
+        /// 証明書の検証をこのリクエストだけに設定する (プロセス全体の設定は変えない)
+        /// </summary>
+        private void AccessInitialize(HttpWebRequest request)
+        {
             if (AllowInvalidServerCertificate)
             {
-                ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(OnRemoteCertificateValidationCallback);
+                request.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(OnRemoteCertificateValidationCallback);
             }
         }
 

@@ -1033,6 +1033,10 @@ namespace Calnonor.Domain.Repositories.Net
 
                 result = new DocabCopyActionResult(true);
             }
+            catch (WebException) when (result != null && result.IsCancel)
+            {
+                // キャンセルで書き込み途中の送信ストリームを閉じると例外になるが、結果はキャンセルのまま返す
+            }
             catch (WebException ex)
             {
                 result = new DocabCopyActionResult(SetDocabException(ex));
@@ -1699,6 +1703,10 @@ namespace Calnonor.Domain.Repositories.Net
                 {
                     return new DocabErrorData(Properties.Resources.ErrorMessageOfNetWorkAccess, string.Empty, string.Empty, string.Empty);
                 }
+            }
+            finally
+            {
+                errorresponse.Close();
             }
         }
         #endregion

@@ -19,8 +19,9 @@ namespace Calnonor.Domain.Repositories.Net
             try
             {
                 // WMI（" Windows Management Inst1rumentation"）OSクラスの指定
-                var Class = new ManagementClass("Win32_OperatingSystem");
-                foreach (ManagementObject o in Class.GetInstances())
+                using var Class = new ManagementClass("Win32_OperatingSystem");
+                using var instances = Class.GetInstances();
+                foreach (ManagementObject o in instances)
                 {
                     // ①[Caption]：OS名
                     OSInfoStr.Append(o["Caption"].ToString().TrimEnd());
