@@ -107,11 +107,14 @@ namespace Calnonor.Tests
         [Fact]
         public void ProgramShowsAndLogsNoPassword()
         {
+            var logPath = Path.Combine(SettingPathsStorageLocation.LogDirectoryPath, "calnonor.exe.log");
+            var before = File.Exists(logPath) ? File.ReadAllText(logPath).Length : 0;
             var output = UploadTests.Program("calnonor.exe", $"{StandIn.Folder("a.txt")} DOCAB:cab /USER:user01 /CRED:SECRETKEY1 /PROXYUSER:pu /PROXYPASS:PROXYSECRET1");
             Assert.Contains("/CRED:****", output);
             Assert.DoesNotContain("SECRETKEY1", output);
             Assert.DoesNotContain("PROXYSECRET1", output);
-            var log = File.ReadAllText(Path.Combine(SettingPathsStorageLocation.LogDirectoryPath, "calnonor.exe.log"));
+            var log = File.ReadAllText(logPath).Substring(before);
+            Assert.Contains("/CRED:****", log);
             Assert.DoesNotContain("SECRETKEY1", log);
             Assert.DoesNotContain("PROXYSECRET1", log);
         }

@@ -76,7 +76,9 @@ namespace Calnonor.Tests
             var setting = UploadTests.Setting("pass02", folder);
             Assert.True(new RegularlySettingService().WriteXml(setting));
             // 常駐の監視プロセスはインストールフォルダ (bin/) のものを起動する (テストの出力フォルダに置くと、各アップロードが起動してしまう)
-            using (var process = Process.Start(new ProcessStartInfo(Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../bin/CalnonorWatcher.exe"))) { UseShellExecute = false }))
+            var info = new ProcessStartInfo(Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../bin/CalnonorWatcher.exe"))) { UseShellExecute = false };
+            info.EnvironmentVariables.Remove("MONO_MANAGED_WATCHER"); // 監視プロセスにはファイル監視が要る (tests/run 参照)
+            using (var process = Process.Start(info))
             {
                 try
                 {
