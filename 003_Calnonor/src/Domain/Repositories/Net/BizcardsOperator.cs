@@ -642,10 +642,6 @@ namespace Calnonor.Domain.Repositories.Net
 				 }
 				 return new DococardErrorData(Properties.Resources.ErrorMessageOfNetWorkAccess, "", "", "");
             }
-            finally
-            {
-                response.Close();
-            }
 		}
 
 

@@ -527,10 +527,6 @@ namespace Calnonor.Domain.Repositories.Net
                 Logger.Error(catchedException.Message, catchedException);
                 return new DocabErrorData(Properties.Resources.ErrorMessageOfNetWorkAccess);
             }
-            finally
-            {
-                response.Close();
-            }
         }
         #endregion
 

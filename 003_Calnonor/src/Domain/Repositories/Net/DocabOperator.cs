@@ -1704,10 +1704,6 @@ namespace Calnonor.Domain.Repositories.Net
                     return new DocabErrorData(Properties.Resources.ErrorMessageOfNetWorkAccess, string.Empty, string.Empty, string.Empty);
                 }
             }
-            finally
-            {
-                errorresponse.Close();
-            }
         }
         #endregion
 
