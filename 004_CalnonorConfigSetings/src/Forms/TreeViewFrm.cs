@@ -262,14 +262,14 @@ namespace Calnonor.ConfigSetings.Forms
 							topElem.HasDummy = false;
 						}
 
-						if (docabi != null && !docabi.IsSuccess)
-						{
-							SystemMessageBox.ShowDialogError(docabi.ErrorData.ErrorMessage);
-							return;
-						}
-
 						if (docabi != null)
 						{
+							if (!docabi.IsSuccess)
+							{
+								SystemMessageBox.ShowDialogError(docabi.ErrorData.ErrorMessage);
+								return;
+							}
+
 							// 指定したフォルダーを含む一覧情報を取得する。
 							var targetResult = this.GetTargetListResult(docabi, searchTarget, this.SelectedFolder);
 

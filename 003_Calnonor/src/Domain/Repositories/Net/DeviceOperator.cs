@@ -59,9 +59,6 @@ namespace Calnonor.Domain.Repositories.Net
         {
             Pc1cabPutDeviceResult result = null;
 
-            // 初期化処理
-            AccessInitialize();
-
             // IDを発行する
             if (setting.DeviceId.IsEmpty())
             {
@@ -185,9 +182,6 @@ namespace Calnonor.Domain.Repositories.Net
         {
             Pc1cabGetDeviceResult result = null;
 
-            // 初期化処理
-            AccessInitialize();
-
             DocabAuthorizationItem param = new DocabAuthorizationItem
             {
                 HttpMethod = "GET",
@@ -300,9 +294,6 @@ namespace Calnonor.Domain.Repositories.Net
         public Pc1cabDeleteDeviceResult DeleteDeviceInfo(RegularlySettingItem setting)
         {
             Pc1cabDeleteDeviceResult result = null;
-
-            // 初期化処理
-            AccessInitialize();
 
             DocabAuthorizationItem param = new DocabAuthorizationItem
             {
@@ -533,15 +524,7 @@ namespace Calnonor.Domain.Repositories.Net
         #region Private Method
         /// <summary>
         /// http webrequestの情報を初期化する
-        /// 初回のみ実行設定実行
-        /// </summary>
-        private void AccessInitialize()
-        {
-            // 証明書の検証はリクエストごとに AccessInitialize(HttpWebRequest) で設定する
-        }
-
-        /// <summary>
-        /// 証明書の検証をこのリクエストだけに設定する (プロセス全体の設定は変えない)
+        /// 証明書の検証はこのリクエストだけに設定する (プロセス全体の設定は変えない)
         /// </summary>
         private void AccessInitialize(HttpWebRequest request)
         {
