@@ -16,7 +16,7 @@ namespace Calnonor
         {
             if( e == null ) return null;
 
-            // type from the valuevar
+            // type from the value
             var type = e.GetType();
 
             // Can't use generic extension method :-(

@@ -21,9 +21,9 @@ namespace log4net.Appender
             get { return this.maxBackupFilesCount.ToString(); }
             set
             {
-                var @int = 0;
+                int count;
                 // A value that does not parse keeps the previous count, which is 30 by default.
-                this.maxBackupFilesCount = int.TryParse(value, out @int) ? @int : this.maxBackupFilesCount;
+                this.maxBackupFilesCount = int.TryParse(value, out count) ? count : this.maxBackupFilesCount;
             }
         }
 
@@ -35,7 +35,6 @@ namespace log4net.Appender
             // The bare file name is taken before File is made absolute; the backup search pattern
             // is built from it.
             var filename = Path.GetFileName(this.File);
-            var folder = string.Empty;
 
             if (this.SecurityContext == null)
                 this.SecurityContext = SecurityContextProvider.DefaultProvider.CreateSecurityContext(this);
@@ -43,7 +42,6 @@ namespace log4net.Appender
             {
                 // ファイルパスを絶対パスに変換
                 this.File = FileAppender.ConvertToFullPath(this.File.Trim());
-                folder = this.File;
             }
             try
             {
@@ -77,19 +75,14 @@ namespace log4net.Appender
                                                  .OrderBy(x => x.Name)
                                                  .ToList();
 
-                var noTargetList = new System.Collections.Generic.List<System.IO.FileInfo>();
-
-                // 削除対象ファイルの取得
-                var targetList = logFiles;
-
                 // 削除対象ファイルが作成数を超えているか
-                var @del = targetList.Count() - this.maxBackupFilesCount;
-                // For example, 33 files with a count of 30 give del = 3, so the three first-sorted
-                // files are deleted. When del is 0 the loop runs no times.
-                if (@del < 0) return;
+                var deleteCount = logFiles.Count - this.maxBackupFilesCount;
+                // For example, 33 files with a count of 30 give deleteCount = 3, so the three first-sorted
+                // files are deleted. When deleteCount is 0 the loop runs no times.
+                if (deleteCount < 0) return;
 
                 // 古いファイルから削除する
-                for (var i = 0; i < @del; i++)
+                for (var i = 0; i < deleteCount; i++)
                 {
                     logFiles[i].Delete();
                 }

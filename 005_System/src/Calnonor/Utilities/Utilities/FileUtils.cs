@@ -39,9 +39,6 @@ namespace Calnonor.Utilities.Utilities
         /// </summary>
         public static List<string> GetAllDirAndFiles4Watcher(string path)
         {
-            // logPath is assigned during the walk but is never read afterwards.
-            var logPath = string.Empty;
-
             var ret = new List<string>();
             var dirInfo = new DirectoryInfo(path);
             // A missing folder gives an empty list, not an exception.
@@ -51,11 +48,9 @@ namespace Calnonor.Utilities.Utilities
             {
                 foreach (var file in dirInfo.GetFiles())
                 {
-                    logPath = file.FullName;
                     ret.Add(file.FullName);
                 }
 
-                logPath = dirInfo.FullName;
                 // Each folder's own path is added after its files, so the result mixes file and
                 // folder paths.
                 ret.Add(dirInfo.FullName);
@@ -93,8 +88,6 @@ namespace Calnonor.Utilities.Utilities
         /// <returns></returns>
         public static List<string> GetAllDirAndFiles(string path)
         {
-            var logPath = string.Empty;
-
             var ret = new List<string>();
             var dirInfo = new DirectoryInfo(path);
             if (dirInfo.Exists.Negate()) return ret;
@@ -108,8 +101,6 @@ namespace Calnonor.Utilities.Utilities
 
                 foreach (var file in dirInfo.GetFiles())
                 {
-                    logPath = file.FullName;
-
                     // ファイルの探索対象
                     if ((file.Attributes & FileAttributes.Hidden) != FileAttributes.Hidden)
                     {
@@ -117,7 +108,6 @@ namespace Calnonor.Utilities.Utilities
                     }
                 }
 
-                logPath = dirInfo.FullName;
                 ret.Add(dirInfo.FullName);
 
                 // サブフォルダも処理

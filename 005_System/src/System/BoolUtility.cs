@@ -32,9 +32,9 @@ namespace System
             // BooleanDisplayAttribute. Members without the attribute are left out of the map.
             DisplayCache = type.GetFields()
                 .Where(fi => fi.FieldType == type)
-                .SelectMany(fi => fi.GetCustomAttributes(false), (FieldInfo fi, object Attribute) => new { DiplayType = (BooleanDisplayType)fi.GetValue(null), Attribute })
+                .SelectMany(fi => fi.GetCustomAttributes(false), (FieldInfo fi, object Attribute) => new { DisplayType = (BooleanDisplayType)fi.GetValue(null), Attribute })
                 .ToLookup(a => a.Attribute.GetType())[typeof(BooleanDisplayAttribute)]
-                .ToDictionary(a => a.DiplayType, a => (BooleanDisplayAttribute)a.Attribute);
+                .ToDictionary(a => a.DisplayType, a => (BooleanDisplayAttribute)a.Attribute);
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace System
         /// <returns></returns>
         public static byte ToByte(this bool b)
         {
-            return b ? (byte)1 : (byte)0;
+            return b ? True : False;
         }
 
         /// <summary>
