@@ -75,11 +75,10 @@ namespace Calnonor.Update
                     // Six matches the six StatusChange calls made by UpdateService.Update on a
                     // full run.
                     statusForm.SetProgressMax(6);
-                    var action = new Action<string>(statusForm.StatusChange);
                     statusForm.Show();
 
                     var update = new Service.UpdateService();
-                    isSuccess = update.Update(action);
+                    isSuccess = update.Update(statusForm.StatusChange);
                     // The progress form is closed before any result dialog is shown.
                     statusForm.Close();
                 }

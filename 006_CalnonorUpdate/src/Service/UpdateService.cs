@@ -28,9 +28,9 @@ namespace Calnonor.Update.Service
         {
             var tasks = Calnonor.Update.Infrastructure.TaskScheduler.TaskScheduler.FindAllTaskCommandDirectory();
             action.Invoke("タスク情報の検索");
-            var targetDoceExe = Calnonor.Update.Infrastructure.IO.SearchInstallDirectory.FindExistsDocabExe(tasks, BackFolderMark);
+            var targetDocabExe = Calnonor.Update.Infrastructure.IO.SearchInstallDirectory.FindExistsDocabExe(tasks, BackFolderMark);
 
-            var baseDirs = ConfirmInstallDirectory(targetDoceExe);
+            var baseDirs = ConfirmInstallDirectory(targetDocabExe);
             if (baseDirs.Count == 0)
             {
                 Common.SystemMessageBox.ShowDialogWarn("Calnonorが存在しないため 、アップデートできません。");
@@ -39,11 +39,11 @@ namespace Calnonor.Update.Service
             }
             // This removes exact, case-sensitive FullName duplicates only. Case-insensitive
             // duplicates are dropped later in ExpandModulePreProcessing.
-            var iDirs = baseDirs.GroupBy(e => e.FullName).Select(g => g.First()).ToList();
+            var installDirs = baseDirs.GroupBy(e => e.FullName).Select(g => g.First()).ToList();
             action.Invoke("インストールフォルダの保存処理");
             // Paths are saved before the running check, so a refused run still records them for
             // the next run.
-            Calnonor.Update.Infrastructure.IO.SearchInstallDirectory.WriteInstallDirectoryPath(iDirs);
+            Calnonor.Update.Infrastructure.IO.SearchInstallDirectory.WriteInstallDirectoryPath(installDirs);
 
             // The check runs before any task or folder is touched, so a refusal leaves the install
             // unchanged.
@@ -57,9 +57,9 @@ namespace Calnonor.Update.Service
             // Tasks are disabled before folders are moved, so the scheduler cannot launch the exe
             // mid-update.
             action.Invoke("タスクスケジューラの無効化処理");
-            var disableTasks = DisabledTasks(targetDoceExe);
+            var disableTasks = DisabledTasks(targetDocabExe);
 
-            ExpandModule(iDirs, action);
+            ExpandModule(installDirs, action);
 
             action.Invoke("タスクスケジューラの有効化処理");
             // Only tasks this run disabled are re-enabled. If ExpandModule throws, this line is
@@ -136,14 +136,7 @@ namespace Calnonor.Update.Service
         {
             // Process names carry no extension, so "calnonor.exe" is looked up as "calnonor".
             var name = Path.ChangeExtension(Properties.Settings.Default.CalnonorExeName, null);
-            if (Process.GetProcessesByName(name).Length > 0)
-            {
-                return true;
-            }
-            else
-            {
-                return false;
-            }
+            return Process.GetProcessesByName(name).Length > 0;
         }
 
         /// <summary>
@@ -267,14 +260,7 @@ namespace Calnonor.Update.Service
 
         private bool Is64BitOperatingSystem()
         {
-            if (Environment.Is64BitOperatingSystem)
-            {
-                return true;
-            }
-            else
-            {
-                return false;
-            }
+            return Environment.Is64BitOperatingSystem;
         }
 
         /// <summary>

@@ -90,8 +90,7 @@ namespace Calnonor.Update.Infrastructure.IO
         {
             try
             {
-                var di = new DirectoryInfo(targetDir.FullName);
-                return di.GetFiles(Properties.Settings.Default.CalnonorExeName, SearchOption.AllDirectories).Any();
+                return targetDir.GetFiles(Properties.Settings.Default.CalnonorExeName, SearchOption.AllDirectories).Any();
             }
             catch (Exception ex)
             {
@@ -195,10 +194,10 @@ namespace Calnonor.Update.Infrastructure.IO
 
                 // Attributes are read outside the try below, so a failure here leaves this call
                 // and skips the rest of the enclosing folder.
-                var attribute = new DirectoryInfo(target);
+                var targetDir = new DirectoryInfo(target);
                 // 隠しフォルダはスキップ
                 if (!Properties.Settings.Default.TargetHiddenFolders &&
-                    (attribute.Attributes & FileAttributes.Hidden) == FileAttributes.Hidden)
+                    (targetDir.Attributes & FileAttributes.Hidden) == FileAttributes.Hidden)
                 {
                     Logger.Info($"隠しフォルダのため検索処理をスキップします。 Path:{target}");
                     continue;
