@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Diagnostics;
 using System.Threading;
-using system = Calnonor.CopyTool.Properties.Resources;
+using Resources = Calnonor.CopyTool.Properties.Resources;
 using log4net;
 using log4net.Appender;
 using Calnonor.Domain.Service;
@@ -79,13 +79,13 @@ namespace Calnonor.CopyTool
                 {
                     if (Config.GetInstance(Config.SystemType.CopyTool).IsShowWaitingFrm)
                     {
-                        SystemMessageBox.ShowDialogWarn(system.MessageOfMultipleStartUp);
-                        logger.Info(system.MessageOfMultipleStartUp);
+                        SystemMessageBox.ShowDialogWarn(Resources.MessageOfMultipleStartUp);
+                        logger.Info(Resources.MessageOfMultipleStartUp);
                     }
                     else
                     {
-                        Console.WriteLine(system.CancelProcessingTimeOut);
-                        logger.Info(system.CancelProcessingTimeOut);
+                        Console.WriteLine(Resources.CancelProcessingTimeOut);
+                        logger.Info(Resources.CancelProcessingTimeOut);
                     }
                     Application.Exit();
                     return;
@@ -138,11 +138,11 @@ namespace Calnonor.CopyTool
                 }
 
                 logger.Error(e.Message, e);
-                Console.WriteLine(system.ErrorMessageOfCopyTool);
+                Console.WriteLine(Resources.ErrorMessageOfCopyTool);
 
                 if (Config.GetInstance(Config.SystemType.CopyTool).IsShowWaitingFrm)
                 {
-                    SystemMessageBox.ShowDialogError(system.ErrorMessageOfCopyTool);
+                    SystemMessageBox.ShowDialogError(Resources.ErrorMessageOfCopyTool);
                 }
             }
         }
@@ -303,11 +303,9 @@ namespace Calnonor.CopyTool
         /// <returns></returns>
         private static string OutputParameterValue(ConfigSettingItem item)
         {
-            StringBuilder builder = new StringBuilder();
-
             // The echo reuses the command-line switch names so the output can be read as the
             // options that took effect.
-            return builder.AppendLine()
+            return new StringBuilder().AppendLine()
                           .AppendLine("===============================")
                           .AppendFormat("コピー元\t：{0}", item.SettingBasicItem.SourcePath)
                           .AppendLine()
