@@ -112,7 +112,7 @@ namespace Calnonor.ConfigSetings.Forms
         private Button btnCancel;
         private Label lblBorder;
         private ToolTip toolTip;
-        private Button button1;
+        private Button btnUpdateCheck;
 
         private enum TabIndexValue
         {
@@ -182,7 +182,6 @@ namespace Calnonor.ConfigSetings.Forms
                 dialog.RestoreDirectory = true;
                 dialog.CheckFileExists = false;
                 dialog.CheckPathExists = false;
-                dialog.RestoreDirectory = true;
                 if (dialog.ShowDialog() != DialogResult.OK)
                 {
                     return;
@@ -390,7 +389,6 @@ namespace Calnonor.ConfigSetings.Forms
                 dialog.RestoreDirectory = true;
                 dialog.CheckFileExists = false;
                 dialog.CheckPathExists = false;
-                dialog.RestoreDirectory = true;
 
                 if (dialog.ShowDialog() != DialogResult.OK)
                 {
@@ -447,7 +445,7 @@ namespace Calnonor.ConfigSetings.Forms
                 // running; the path validators are toggled only after the set exists.
                 if (this.validators != null)
                 {
-                    this.CrearCopySettingError();
+                    this.ClearCopySettingError();
                     this.txtSourcePathRequiredUploadValiator.EnabledChange(true);
                     this.txtDestinationPathRequiredUploadValiator.EnabledChange(true);
                     this.txtDestinationPathRequiredDownloadValiator.EnabledChange(false);
@@ -473,7 +471,7 @@ namespace Calnonor.ConfigSetings.Forms
 
                 if (this.validators != null)
                 {
-                    this.CrearCopySettingError();
+                    this.ClearCopySettingError();
                     this.txtSourcePathRequiredUploadValiator.EnabledChange(false);
                     this.txtDestinationPathRequiredUploadValiator.EnabledChange(false);
                     this.txtDestinationPathRequiredDownloadValiator.EnabledChange(true);
@@ -872,7 +870,7 @@ namespace Calnonor.ConfigSetings.Forms
                 {
                     // Choosing the LAN setting removes marks left on the now disabled proxy
                     // fields.
-                    this.CrearProxySettingError();
+                    this.ClearProxySettingError();
                 }
 
                 this.proxyRequiredValiatorAddress.EnabledChange(this.rbtnSetting.Checked);
@@ -894,7 +892,7 @@ namespace Calnonor.ConfigSetings.Forms
             {
                 if (this.rbtnDoNotProxyAuthorization.Checked)
                 {
-                    this.CrearProxyAuthorizationSettingError();
+                    this.ClearProxyAuthorizationSettingError();
                 }
 
                 this.proxyRequiredValiatorAccountId.EnabledChange(this.rbtnDoProxyAuthorization.Checked);
@@ -902,7 +900,7 @@ namespace Calnonor.ConfigSetings.Forms
             }
         }
 
-        private void CrearCopySettingError()
+        private void ClearCopySettingError()
         {
             this.errProv.SetError(this.txtSourcePath, string.Empty);
             this.errProv.SetError(this.txtDestinationPath, string.Empty);
@@ -911,7 +909,7 @@ namespace Calnonor.ConfigSetings.Forms
         /// <summary>
         /// Clears only the marks of the fields whose required check fails, then the auth marks too.
         /// </summary>
-        private void CrearProxySettingError()
+        private void ClearProxySettingError()
         {
             var errorMessage = string.Empty;
             if (!this.proxyRequiredValiatorAddress.Validate(out errorMessage))
@@ -924,10 +922,10 @@ namespace Calnonor.ConfigSetings.Forms
                 this.errProv.SetError(this.txtSettingPort, string.Empty);
             }
 
-            this.CrearProxyAuthorizationSettingError();
+            this.ClearProxyAuthorizationSettingError();
         }
 
-        private void CrearProxyAuthorizationSettingError()
+        private void ClearProxyAuthorizationSettingError()
         {
             var errorMessage = string.Empty;
             if (!this.proxyRequiredValiatorAccountId.Validate(out errorMessage))
@@ -1127,33 +1125,33 @@ namespace Calnonor.ConfigSetings.Forms
         /// </summary>
         private bool ExcludeSettingValidator()
         {
-            var xgXfError = new List<string>();
+            var xfError = new List<string>();
             foreach (string item in this.lboxXF.Items)
             {
                 var itemXfError = string.Empty;
                 if (!ExcludeFileOptionValidator.Validate(item, ref itemXfError))
                 {
-                    xgXfError.Add(itemXfError);
+                    xfError.Add(itemXfError);
                 }
             }
 
-            if (xgXfError.Any())
+            if (xfError.Any())
             {
                 SystemMessageBox.ShowDialogError(Resources.GenericValidationErrorMessage);
                 return false;
             }
 
-            var xdXfError = new List<string>();
+            var xdError = new List<string>();
             foreach (string item in this.lboxXD.Items)
             {
-                var itemXfError = string.Empty;
-                if (!ExcludeFileOptionValidator.Validate(item, ref itemXfError))
+                var itemXdError = string.Empty;
+                if (!ExcludeFileOptionValidator.Validate(item, ref itemXdError))
                 {
-                    xdXfError.Add(itemXfError);
+                    xdError.Add(itemXdError);
                 }
             }
 
-            if (xdXfError.Any())
+            if (xdError.Any())
             {
                 SystemMessageBox.ShowDialogError(Resources.GenericValidationErrorMessage);
                 return false;
@@ -1378,8 +1376,7 @@ namespace Calnonor.ConfigSetings.Forms
 
         private void SetDisplayPositionAdjustment()
         {
-            var configration = Config.GetInstance(Config.SystemType.Configration);
-            this.Text = configration.GetSystemTitle();
+            this.Text = Config.GetInstance(Config.SystemType.Configration).GetSystemTitle();
         }
 
         private void InitializeControl()
@@ -1714,14 +1711,14 @@ namespace Calnonor.ConfigSetings.Forms
                     return;
                 }
 
-                var json = service.GetNoticeResult(data.File);
-                if (string.IsNullOrWhiteSpace(json))
+                var updaterPath = service.GetNoticeResult(data.File);
+                if (string.IsNullOrWhiteSpace(updaterPath))
                 {
                     SystemMessageBox.ShowDialogError("最新版の取得に失敗しました。担当エンジニアへご連絡ください。");
                     return;
                 }
 
-                service.ExecUpdate(json);
+                service.ExecUpdate(updaterPath);
 
                 // The editor closes after starting the update.
                 this.Close();
@@ -1817,7 +1814,7 @@ namespace Calnonor.ConfigSetings.Forms
             this.btnOK = new Button();
             this.btnCancel = new Button();
             this.toolTip = new ToolTip(this.components);
-            this.button1 = new Button();
+            this.btnUpdateCheck = new Button();
             this.tabCtrl.SuspendLayout();
             this.tabPageBasic.SuspendLayout();
             this.groupBox2.SuspendLayout();
@@ -2463,21 +2460,21 @@ namespace Calnonor.ConfigSetings.Forms
             this.btnCancel.UseVisualStyleBackColor = true;
             this.btnCancel.Click += new EventHandler(this.BtnCancel_Click);
 
-            // button1
-            this.button1.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-            this.button1.Location = new Point(92, 283);
-            this.button1.Name = "btnUpdateCheck";
-            this.button1.Size = new Size(98, 23);
-            this.button1.TabIndex = 6;
-            this.button1.Text = "最新版の確認";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new EventHandler(this.UpdateCheckButton);
+            // btnUpdateCheck
+            this.btnUpdateCheck.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+            this.btnUpdateCheck.Location = new Point(92, 283);
+            this.btnUpdateCheck.Name = "btnUpdateCheck";
+            this.btnUpdateCheck.Size = new Size(98, 23);
+            this.btnUpdateCheck.TabIndex = 6;
+            this.btnUpdateCheck.Text = "最新版の確認";
+            this.btnUpdateCheck.UseVisualStyleBackColor = true;
+            this.btnUpdateCheck.Click += new EventHandler(this.UpdateCheckButton);
 
             // MainFrm
             this.AutoScaleDimensions = new SizeF(6F, 12F);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.ClientSize = new Size(554, 310);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.btnUpdateCheck);
             this.Controls.Add(this.btnApply);
             this.Controls.Add(this.btnOK);
             this.Controls.Add(this.btnCancel);

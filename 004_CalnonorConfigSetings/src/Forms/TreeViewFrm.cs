@@ -166,9 +166,6 @@ namespace Calnonor.ConfigSetings.Forms
 			// ノードリストを空にする。
 			this.nodesDictionary.Clear();
 
-			// 最上位フォルダー名リスト
-			var folderNames = new List<string>();
-
 			// 最上位フォルダー情報で回す
 			foreach (var item in topsList)
 			{
@@ -181,9 +178,6 @@ namespace Calnonor.ConfigSetings.Forms
 				// 1階層の場合
 				if (keySplitList.Count == 1)
 				{
-					// フォルダー名リストに追加する。
-					folderNames.Add(item.Key);
-
 					// ノードを作る。
 					var node = new TreeNode(item.Key.Replace(ContentsDataSplit.ToString(), string.Empty));
 					// A root node starts with a dummy child and is marked top level, so its first
@@ -213,17 +207,17 @@ namespace Calnonor.ConfigSetings.Forms
 			if (!string.IsNullOrWhiteSpace(this.SelectedFolder))
 			{
 				// フォルダーパスを分割する。
-				var methods = (this.SelectedFolder.EndsWith(ContentsDataSplit.ToString()) ? this.SelectedFolder.Substring(0, this.SelectedFolder.Length - 1) : this.SelectedFolder).Split(ContentsDataSplit);
+				var selectedFolderNames = (this.SelectedFolder.EndsWith(ContentsDataSplit.ToString()) ? this.SelectedFolder.Substring(0, this.SelectedFolder.Length - 1) : this.SelectedFolder).Split(ContentsDataSplit);
 
 				// 指定したフォルダーが1階層なら最上位
-				if (methods.Count() == 1)
+				if (selectedFolderNames.Length == 1)
 				{
 					// 最上フラグをたてる。
 					isTop = true;
 				}
 
 				// 指定したフォルダーの0番目を取得する。
-				searchTarget = methods.FirstOrDefault();
+				searchTarget = selectedFolderNames.FirstOrDefault();
 			}
 
 			// 検索元有
@@ -334,16 +328,16 @@ namespace Calnonor.ConfigSetings.Forms
 		/// <returns>指定したパスを含む一覧情報</returns>
 		private DocabGetBucketListResult GetTargetListResult(DocabGetBucketListResult target, string prefix, string path)
 		{
-			var target2 = new List<ContentsData>();
+			var matchedContents = new List<ContentsData>();
 			foreach (ContentsData contentsData in target.ListBucketResult.ContentsDataList.Values)
 			{
 				if (contentsData.Key == path)
 				{
-					target2.Add(contentsData);
+					matchedContents.Add(contentsData);
 				}
 			}
 
-			if (target2.Count() == 0)
+			if (matchedContents.Count == 0)
 			{
 				// 一覧が途中で切れている場合は、続きを取得して検索する。
 				if (target.ListBucketResult.IsTrancate)
@@ -361,11 +355,11 @@ namespace Calnonor.ConfigSetings.Forms
 						return null;
 					}
 
-					var newTarget2 = this.GetTargetListResult(newTarget, prefix, path);
+					var matchedResult = this.GetTargetListResult(newTarget, prefix, path);
 
-					if (newTarget2 != null)
+					if (matchedResult != null)
 					{
-						return newTarget2;
+						return matchedResult;
 					}
 				}
 			}
@@ -475,12 +469,12 @@ namespace Calnonor.ConfigSetings.Forms
 							// ファイル階層の深さにおいて、FullPathと差分の文字列を取り出しノードを作成する。
 							var sb = new StringBuilder(commonPrefix.Key);
 
-							var key2 = node.FullPath.Replace(NodeFullPathSplit, ContentsDataSplit.ToString());
+							var nodeKey = node.FullPath.Replace(NodeFullPathSplit, ContentsDataSplit.ToString());
 
-							// Only the first key2.Length characters are searched, so only the
+							// Only the first nodeKey.Length characters are searched, so only the
 							// leading node path is removed. A repeat of that path deeper in the
 							// key is left as it is.
-							sb.Replace(key2, string.Empty, 0, key2.Length);
+							sb.Replace(nodeKey, string.Empty, 0, nodeKey.Length);
 
 							var newNodeName = sb.ToString().Replace(ContentsDataSplit.ToString(), string.Empty);
 
