@@ -12,7 +12,7 @@ using log4net.Config;
 using System.Windows.Forms;
 using Calnonor.Domain.Repositories.Copy;
 using Calnonor.Domain.Models.Settings;
-using Calnonor.Utilities.Commmon;
+using Calnonor.Utilities.Common;
 
 [assembly: XmlConfigurator(Watch = true)]
 namespace Calnonor.CopyTool

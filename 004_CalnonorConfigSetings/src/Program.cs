@@ -8,7 +8,7 @@ using Calnonor.ConfigSetings.Properties;
 using Calnonor.Domain.Models.Configuration;
 using Config = Calnonor.Domain.Models.Configuration.Config;
 using System.Reflection;
-using Calnonor.Utilities.Commmon;
+using Calnonor.Utilities.Common;
 using System.Runtime.InteropServices;
 
 [assembly: log4net.Config.XmlConfigurator(Watch = true)]

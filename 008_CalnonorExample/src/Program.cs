@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using Calnonor.Domain.Models.Settings;
 using Calnonor.Domain.Service;
-using Calnonor.Utilities.Commmon;
+using Calnonor.Utilities.Common;
 using log4net.Config;
 
 [assembly: XmlConfigurator(Watch = true)]

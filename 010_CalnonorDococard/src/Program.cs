@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Reflection;
 using Calnonor.Domain.Models.Configuration;
 using Calnonor.Domain.Service;
-using Calnonor.Utilities.Commmon;
+using Calnonor.Utilities.Common;
 using log4net;
 using log4net.Config;
 

@@ -4,7 +4,7 @@ using Calnonor.Domain.Models.Configuration;
 using Calnonor.Domain.Models.Settings;
 using Calnonor.Domain.Repositories.Copy;
 using Calnonor.Domain.Service;
-using Calnonor.Utilities.Commmon;
+using Calnonor.Utilities.Common;
 using Xunit;
 
 namespace Calnonor.Tests

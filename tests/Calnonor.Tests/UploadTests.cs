@@ -7,7 +7,7 @@ using Calnonor.Domain.Models.Docab;
 using Calnonor.Domain.Models.Settings;
 using Calnonor.Domain.Repositories.Net;
 using Calnonor.Domain.Service;
-using Calnonor.Utilities.Commmon;
+using Calnonor.Utilities.Common;
 using Microsoft.Win32.TaskScheduler;
 using Xunit;
 

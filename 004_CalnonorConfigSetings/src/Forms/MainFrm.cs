@@ -13,7 +13,7 @@ using Calnonor.Domain.Models.Configuration;
 using Calnonor.Domain.Models.Settings;
 using Calnonor.Domain.Repositories.Net;
 using Calnonor.Domain.Service;
-using Calnonor.Utilities.Commmon;
+using Calnonor.Utilities.Common;
 using Calnonor.Validation;
 using log4net;
 using Microsoft.WindowsAPICodePack.Dialogs;

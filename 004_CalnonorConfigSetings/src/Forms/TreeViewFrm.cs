@@ -3,7 +3,7 @@ namespace Calnonor.ConfigSetings.Forms
 	using Calnonor.Domain.Models.Docab;
 	using Calnonor.Domain.Models.Settings;
 	using Calnonor.Domain.Service;
-	using Calnonor.Utilities.Commmon;
+	using Calnonor.Utilities.Common;
 	using Calnonor.Validation;
 	using System;
 	using System.Collections.Generic;
@@ -231,10 +231,10 @@ namespace Calnonor.ConfigSetings.Forms
 				{
 					// The bucket is passed by ref, so this validator can replace this.bucket
 					// before the listing below uses it.
-					var message = Calnonor.Validation.ExistsDocabiFolderValiator.Validate(setting, target, ref this.bucket);
+					var message = ExistsDocabiFolderValiator.Validate(setting, target, ref this.bucket);
 					if (!string.IsNullOrEmpty(message))
 					{
-						Calnonor.Utilities.Commmon.SystemMessageBox.ShowDialogError(message);
+						SystemMessageBox.ShowDialogError(message);
 						isCompensated = false;
 					}
 				}

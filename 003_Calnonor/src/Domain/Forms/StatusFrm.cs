@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Reflection;
 using log4net;
 using Calnonor.Domain.Models.Configuration;
-using Calnonor.Utilities.Commmon;
+using Calnonor.Utilities.Common;
 using Calnonor.Domain.Properties;
 
 namespace Calnonor.Domain.Forms

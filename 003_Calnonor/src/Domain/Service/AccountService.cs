@@ -6,7 +6,7 @@ using Calnonor.Domain.Models.Docab;
 using Calnonor.Domain.Models.Settings;
 using Calnonor.Domain.Repositories.IO;
 using Calnonor.Domain.Repositories.Net;
-using Calnonor.Utilities.Commmon;
+using Calnonor.Utilities.Common;
 
 namespace Calnonor.Domain.Service
 {

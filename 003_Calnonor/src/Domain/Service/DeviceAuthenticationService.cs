@@ -1,7 +1,7 @@
 using Calnonor.Domain.Models.Settings;
 using Calnonor.Domain.Repositories.Net;
 using Calnonor.Domain.Properties;
-using Calnonor.Utilities.Commmon;
+using Calnonor.Utilities.Common;
 using System.Windows.Forms;
 
 namespace Calnonor.Domain.Service

@@ -7,7 +7,7 @@ using System.Text;
 using Calnonor.Domain.Models.Configuration;
 using Calnonor.Domain.Models.Settings;
 using Calnonor.Domain.Repositories.IO;
-using Calnonor.Utilities.Commmon;
+using Calnonor.Utilities.Common;
 
 namespace Calnonor.Domain.Service
 {

@@ -9,7 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Reflection;
-using Calnonor.Utilities.Commmon;
+using Calnonor.Utilities.Common;
 using Calnonor.Utilities.Utilities;
 
 

@@ -3,7 +3,7 @@ using Calnonor.Domain.Models.Docab;
 using Calnonor.Domain.Models.Dococard;
 using Calnonor.Domain.Properties;
 using Calnonor.Domain.Repositories.Devices;
-using Calnonor.Utilities.Commmon;
+using Calnonor.Utilities.Common;
 using log4net;
 using Microsoft.Win32.TaskScheduler;
 using System;

@@ -1,7 +1,7 @@
 using Calnonor.Domain.Models.Configuration;
 using Calnonor.Domain.Models.Settings;
 using Calnonor.Domain.Repositories.IO;
-using Calnonor.Utilities.Commmon;
+using Calnonor.Utilities.Common;
 using log4net;
 using System;
 using System.Diagnostics;

@@ -1,7 +1,7 @@
 using Calnonor.Domain.Models.Configuration;
 using Calnonor.Domain.Models.Settings;
 using Calnonor.Domain.Models.Task;
-using Calnonor.Utilities.Commmon;
+using Calnonor.Utilities.Common;
 using log4net;
 using Microsoft.Win32.TaskScheduler;
 using System;

@@ -1,7 +1,7 @@
 using Calnonor.Domain.Models.Configuration;
 using Calnonor.Domain.Repositories.Encrypt;
 using Calnonor.Domain.Repositories.IO;
-using Calnonor.Utilities.Commmon;
+using Calnonor.Utilities.Common;
 using System;
 using System.IO;
 using System.Security.Cryptography;

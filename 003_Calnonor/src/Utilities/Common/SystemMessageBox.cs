@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace Calnonor.Utilities.Commmon
+namespace Calnonor.Utilities.Common
 {
     /// <summary>
     /// システム共通のメッセージダイアログ

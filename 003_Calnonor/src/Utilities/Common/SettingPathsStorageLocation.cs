@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.IO;
 using Calnonor.Domain.Models.Configuration;
 
-namespace Calnonor.Utilities.Commmon
+namespace Calnonor.Utilities.Common
 {
     /// <summary>
     /// Builds the per-user, shared and log folder paths. Each one sits under the special folder,
