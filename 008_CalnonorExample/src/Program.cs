@@ -38,7 +38,7 @@ namespace Calnonor.Example
                     var savedDeviceId = settings.ReadXml()?.DeviceId;
                     if (savedDeviceId.IsEmpty())
                     {
-                        item.PubishDeviceId();
+                        item.PublishDeviceId();
                     }
                     else
                     {
@@ -48,7 +48,7 @@ namespace Calnonor.Example
                     var read = settings.ReadXml();
                     Console.WriteLine("ReadXml: {0} {1} {2}", read.BasicItem.UserId, read.BasicItem.UploadPath, read.TaskItem.Interval.TimeSpan);
                     Console.WriteLine("CreateOrUpdate: {0}", tasks.CreateOrUpdate(read.TaskItem.Interval));
-                    Console.WriteLine("WatchreReStart: {0}", settings.WatchreReStart());
+                    Console.WriteLine("WatcherRestart: {0}", settings.WatcherRestart());
                     break;
                 case "task":
                     Console.WriteLine("TargetTaskExists: {0}", tasks.TargetTaskExists());

@@ -55,7 +55,7 @@ namespace Calnonor.DirectoryWatchService
             watcher.EnableRaisingEvents = true;
 
             // 同じユーザーの監視プロセスが既にチャンネルを持っている場合はここで終了する
-            ChannelServices.RegisterChannel(new IpcServerChannel(RemotingService.GetChanelPort()), false);
+            ChannelServices.RegisterChannel(new IpcServerChannel(RemotingService.GetChannelPort()), false);
             RemotingServices.Marshal(remoteObject, RemotingService.GetRemotingObjUniqueURI());
             Logger.InfoFormat("フォルダの監視を開始しました。Path:{0}", setting.BasicItem.UploadPath);
             Application.Run();

@@ -40,7 +40,7 @@ namespace Calnonor.Tests
         {
             // 監視プロセスと同じチャンネル・URI で差分情報を公開する
             var watcher = new IpcRemoteObject();
-            var channel = new IpcServerChannel(RemotingService.GetChanelPort());
+            var channel = new IpcServerChannel(RemotingService.GetChannelPort());
             ChannelServices.RegisterChannel(channel, false);
             RemotingServices.Marshal(watcher, RemotingService.GetRemotingObjUniqueURI());
             try
@@ -82,7 +82,7 @@ namespace Calnonor.Tests
             {
                 try
                 {
-                    var watcher = (IpcRemoteObject)Activator.GetObject(typeof(IpcRemoteObject), RemotingService.GetRemotingObjChanelUri());
+                    var watcher = (IpcRemoteObject)Activator.GetObject(typeof(IpcRemoteObject), RemotingService.GetRemotingObjChannelUri());
                     for (var i = 0; ; i++)
                     {
                         try { watcher.WatchReset(); break; }

@@ -202,7 +202,7 @@ namespace Calnonor.Validation
 
         private IEnumerable<ControlValidator> BuildWhere(IEnumerable<Control> controls, IEnumerable<RuleSetNames?> ruleSetNames)
         {
-            var controlxs = (controls ?? Enumerable.Empty<Control>()).Where(c => c != null).ToArray();
+            var controlArray = (controls ?? Enumerable.Empty<Control>()).Where(c => c != null).ToArray();
             // When no rule is given, CurrentRule is used; if that is also null, the second
             // HasValue filter empties the array and rule filtering is skipped.
             var rulenames = (ruleSetNames ?? Enumerable.Empty<RuleSetNames?>()).Where(r => r.HasValue)
@@ -211,7 +211,7 @@ namespace Calnonor.Validation
             // 検查可能な条件と絞る条件を指定する
             return validators
                     .Where(v => v.Enabled)
-                    .WhereIf(controlxs.Length > 0, v => controlxs.Contains(v.Target))
+                    .WhereIf(controlArray.Length > 0, v => controlArray.Contains(v.Target))
                     .WhereIf(rulenames.Length > 0, v => rulenames.Contains(v.RuleSetName));
         }
     }

@@ -30,12 +30,12 @@ namespace Calnonor.Validation
         private static bool Validate(SettingItemAbstract setting, string key, ref string message, ref DocabGetBucketResult bucket)
         {
             // 判定を判定させるための判定材料を取得する
-            var bmodel = setting.As<ConfigSettingItem>().SettingBasicItem;
+            var basicItem = setting.As<ConfigSettingItem>().SettingBasicItem;
             // An empty key or "/" means the cabinet root. That is allowed only for downloads; for
             // uploads it is an error.
             if (key.IsEmpty() || key == @"/")
             {
-                if (bmodel != null && bmodel.IsDownload)
+                if (basicItem != null && basicItem.IsDownload)
                 {
                     return true;
                 } else {

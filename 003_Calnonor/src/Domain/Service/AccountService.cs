@@ -52,8 +52,8 @@ namespace Calnonor.Domain.Service
         {
             // 有効アカウントチェック送付
 
-            BizcardsOperator operator2 = BizcardsOperator.GetInstance();
-            DococardGetResult cards = operator2.GetCardsFunctionResource(setting);
+            BizcardsOperator bizcardsOperator = BizcardsOperator.GetInstance();
+            DococardGetResult cards = bizcardsOperator.GetCardsFunctionResource(setting);
             if (!cards.IsSuccess)
             {
                 return cards.ErrorData.ErrorMessage;

@@ -434,15 +434,13 @@ namespace Calnonor.Domain.Service
 
         public string GetNoticeResult(string url)
         {
-            string[] list = url.Split('/');
+            string fileName = url.Split('/').Last();
 
-            string ret = list.Last();
+            string dstPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Downloads", fileName);
 
-            string dstPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Downloads",ret);
+            var result = DocabOperator.GetInstance().GetDocabUpdater(setting, url, dstPath);
 
-            var rslt = DocabOperator.GetInstance().GetDocabUpdater(setting, url, dstPath);
-
-            if (rslt.IsSuccess.Negate())
+            if (result.IsSuccess.Negate())
             {
                 return string.Empty;
             }

@@ -988,9 +988,9 @@ namespace Calnonor.Domain.Service
             // -2 to 1 seconds. For example, a cabinet time of 10:00:03.7 and a local time of
             // 10:00:01.2 become 03 and 01, a difference of 2, so the file counts as changed. A
             // local time of 10:00:04.9 gives -1, so the file counts as unchanged.
-            var dtMainortyAt = content.ContentLastModifiedDate.AddMilliseconds(-content.ContentLastModifiedDate.Millisecond);
+            var cabinetAt = content.ContentLastModifiedDate.AddMilliseconds(-content.ContentLastModifiedDate.Millisecond);
             var localAt = lastWriteTime.AddMilliseconds(-lastWriteTime.Millisecond);
-            var seconds = Math.Floor((dtMainortyAt - localAt).TotalSeconds);
+            var seconds = Math.Floor((cabinetAt - localAt).TotalSeconds);
 
             // The window is not symmetric: the cabinet time may lag the local time by up to 2
             // seconds but lead it by only 1.
@@ -1008,9 +1008,8 @@ namespace Calnonor.Domain.Service
             // The subtraction runs the other way from the upload check: local time minus cabinet
             // time, both cut to whole seconds. The same -2 to 1 window then applies. For example,
             // local 12:00:05 and cabinet 12:00:07 give -2, so the file counts as unchanged.
-            var dtMainortyAt = content.ContentLastModifiedDate;
-            var localAt = dtMainortyAt.AddMilliseconds(-content.ContentLastModifiedDate.Millisecond);
-            var seconds = Math.Floor(((lastWriteTime.AddMilliseconds(-lastWriteTime.Millisecond)) - localAt).TotalSeconds);
+            var cabinetAt = content.ContentLastModifiedDate.AddMilliseconds(-content.ContentLastModifiedDate.Millisecond);
+            var seconds = Math.Floor(((lastWriteTime.AddMilliseconds(-lastWriteTime.Millisecond)) - cabinetAt).TotalSeconds);
 
             return !(-2 <= seconds && seconds <= 1);
         }

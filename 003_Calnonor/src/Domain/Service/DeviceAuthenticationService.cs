@@ -20,10 +20,10 @@ namespace Calnonor.Domain.Service
 		{
 			// A new terminal ID is issued only when none is set. An existing ID is reused for
 			// every put, get and delete below.
-			var isNewDeviceId = System.Collections.Generic.CollectionUtility.IsEmpty(setting.DeviceId);
+			var isNewDeviceId = setting.DeviceId.IsEmpty();
 			if (isNewDeviceId)
 			{
-				setting.PubishDeviceId();
+				setting.PublishDeviceId();
 			}
 
 			DeviceOperator ope = new DeviceOperator(true);
@@ -38,7 +38,7 @@ namespace Calnonor.Domain.Service
 				// 登録失敗(不明なエラー)
 				string errorMessage = putResult.ErrorData.ErrorMessage;
 				// Falls back to a fixed resource message when the service returns no error text.
-				if (System.Collections.Generic.CollectionUtility.IsEmpty(errorMessage))
+				if (errorMessage.IsEmpty())
 				{
 					errorMessage = Resources.SignUpDeviceInfoErrorMessage;
 				}
@@ -58,7 +58,7 @@ namespace Calnonor.Domain.Service
 			if (false == getResult.IsSuccess)
 			{
 				string errorMessage = getResult.ErrorData.ErrorMessage;
-				if (System.Collections.Generic.CollectionUtility.IsEmpty(errorMessage))
+				if (errorMessage.IsEmpty())
 				{
 					errorMessage = Resources.RegistrationDeviceInfoErrorMessage;
 				}
@@ -83,7 +83,7 @@ namespace Calnonor.Domain.Service
 			if (false == deleteResult.IsSuccess)
 			{
 				string errorMessage = deleteResult.ErrorData.ErrorMessage;
-				if (System.Collections.Generic.CollectionUtility.IsEmpty(errorMessage))
+				if (errorMessage.IsEmpty())
 				{
 					errorMessage = Resources.DeleteDeviceInfoErrorMessage;
 				}
@@ -100,7 +100,7 @@ namespace Calnonor.Domain.Service
 
 			{
 				string errorMessage = putResult.ErrorData.ErrorMessage;
-				if (System.Collections.Generic.CollectionUtility.IsEmpty(errorMessage))
+				if (errorMessage.IsEmpty())
 				{
 					errorMessage = Resources.SignUpDeviceInfoErrorMessage;
 				}

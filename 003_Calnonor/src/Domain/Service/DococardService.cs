@@ -865,29 +865,29 @@ namespace Calnonor.Domain.Service
         private void SettingBasicParams(List<string> argsList, ref DococardSettingItem item)
         {
             // ユーザー名
-            var param1 = argsList.Find(x => x.ToUpper().StartsWith("/USER:"));
+            var userParam = argsList.Find(x => x.ToUpper().StartsWith("/USER:"));
 
             // パスワード
-            var param2 = argsList.Find(x => x.ToUpper().StartsWith("/PASS:"));
+            var passParam = argsList.Find(x => x.ToUpper().StartsWith("/PASS:"));
 
             // /PASS is only read when /USER is present.
-            if (param1 != null)
+            if (userParam != null)
             {
-                var paramUserName = param1.Substring("/USER:".Length);
+                var paramUserName = userParam.Substring("/USER:".Length);
                 item.BasicItem.UserId = paramUserName;
-                if (param2 != null)
+                if (passParam != null)
                 {
-                    var paramPassword = param2.Substring("/PASS:".Length);
+                    var paramPassword = passParam.Substring("/PASS:".Length);
                     item.BasicItem.Password = paramPassword;
                 }
             }
 
-            var param3 = argsList.Find(x => x.ToUpper().StartsWith("/CRED:"));
+            var credParam = argsList.Find(x => x.ToUpper().StartsWith("/CRED:"));
             // /CRED is used only when /PASS is absent, so a password given on the command line
             // wins over the key.
-            if (param2 == null && param3 != null)
+            if (passParam == null && credParam != null)
             {
-                var paramPassword = param3.Substring("/CRED:".Length);
+                var paramPassword = credParam.Substring("/CRED:".Length);
                 item.BasicItem.SecretAccessKey = paramPassword;
             }
         }
@@ -895,14 +895,14 @@ namespace Calnonor.Domain.Service
         private void SettingProxyParams(List<string> argsList, ref DococardSettingItem item)
         {
             // プロキシ認証
-            var param1 = argsList.Find(x => x.ToUpper().StartsWith("/PROXY:"));
-            if (param1 != null)
+            var proxyParam = argsList.Find(x => x.ToUpper().StartsWith("/PROXY:"));
+            if (proxyParam != null)
             {
                 // The value is split on ':'. For example, "/PROXY:host:8080" gives the parts
                 // "/PROXY", "host" and "8080". "IE" turns the proxy on but sets no address. The
                 // port is set only when there are exactly three parts and the last one parses as
                 // an int.
-                var paramProxys = param1.Split(':');
+                var paramProxys = proxyParam.Split(':');
                 item.ProxyItem.UseSettingProxy = true;
                 if (paramProxys[1].ToUpper() != "IE".ToUpper())
                 {
@@ -916,79 +916,79 @@ namespace Calnonor.Domain.Service
             }
 
             // プロキシ認証アカウントID
-            var param2 = argsList.Find(x => x.ToUpper().StartsWith("/PROXYUSER:"));
-            if (param2 != null)
+            var proxyUserParam = argsList.Find(x => x.ToUpper().StartsWith("/PROXYUSER:"));
+            if (proxyUserParam != null)
             {
                 // Either a proxy user or a proxy password alone turns proxy authentication on.
                 item.ProxyItem.UseProxyAuthorization = true;
-                item.ProxyItem.ProxyAccountId = param2.Substring("/PROXYUSER:".Length);
+                item.ProxyItem.ProxyAccountId = proxyUserParam.Substring("/PROXYUSER:".Length);
             }
 
             // プロキシパスワード
-            var param3 = argsList.Find(x => x.ToUpper().StartsWith("/PROXYPASS:"));
-            if (param3 != null)
+            var proxyPassParam = argsList.Find(x => x.ToUpper().StartsWith("/PROXYPASS:"));
+            if (proxyPassParam != null)
             {
                 item.ProxyItem.UseProxyAuthorization = true;
-                item.ProxyItem.ProxyPassword = param3.Substring("/PROXYPASS:".Length);
+                item.ProxyItem.ProxyPassword = proxyPassParam.Substring("/PROXYPASS:".Length);
             }
         }
 
         private void SettingParameterParams(List<string> argsList, ref DococardSettingItem item)
         {
             // SINCE
-            var param1 = argsList.Find(x => x.ToUpper().StartsWith("/SINCE:"));
+            var sinceParam = argsList.Find(x => x.ToUpper().StartsWith("/SINCE:"));
             // A missing /SINCE leaves an empty string, not null.
-            item.ParameterItem.SinceString = (param1 != null) ? param1.Substring("/SINCE:".Length) : string.Empty;
+            item.ParameterItem.SinceString = (sinceParam != null) ? sinceParam.Substring("/SINCE:".Length) : string.Empty;
 
             // SINCEが空でないのに、日付に入れませんデー
-            if (param1.IsNotEmpty() && item.ParameterItem.SinceString.IsEmpty())
+            if (sinceParam.IsNotEmpty() && item.ParameterItem.SinceString.IsEmpty())
             {
                 throw new ArgumentException(String.Format(Resources.ParametersFraudOfInvalidParam, "/SINCE:"));
             }
 
             // 名刺画像取得
-            var param2 = argsList.Find(x => x.ToUpper().StartsWith("/IMAGE"));
-            item.ParameterItem.IsOutputImage = (param2 != null);
+            var imageParam = argsList.Find(x => x.ToUpper().StartsWith("/IMAGE"));
+            item.ParameterItem.IsOutputImage = (imageParam != null);
 
             // 出力先指定（ディレクトリ指定）
-            var param3 = argsList.Find(x => x.ToUpper().StartsWith("/OUTPUT:"));
-            item.ParameterItem.OutputDirPath = param3.IsNotEmpty() ?
-                                                    param3.Substring("/OUTPUT:".Length) : string.Empty;
+            var outputParam = argsList.Find(x => x.ToUpper().StartsWith("/OUTPUT:"));
+            item.ParameterItem.OutputDirPath = outputParam.IsNotEmpty() ?
+                                                    outputParam.Substring("/OUTPUT:".Length) : string.Empty;
 
             // 結果ファイル名（ファイル指定）
-            var param4 = argsList.Find(x => x.ToUpper().StartsWith("/RESULT:"));
-            item.ParameterItem.ResultFileName = (param4.IsNotEmpty() ? param4.Substring("/RESULT:".Length) : string.Empty);
+            var resultParam = argsList.Find(x => x.ToUpper().StartsWith("/RESULT:"));
+            item.ParameterItem.ResultFileName = (resultParam.IsNotEmpty() ? resultParam.Substring("/RESULT:".Length) : string.Empty);
 
-            if (param4.IsNotEmpty() && item.ParameterItem.ResultFileName.IsEmpty())
+            if (resultParam.IsNotEmpty() && item.ParameterItem.ResultFileName.IsEmpty())
             {
                 throw new ArgumentException(String.Format(Resources.ParametersFraudOfInvalidParam, "/RESULT:"));
             }
 
             // 名刺の種類指定
-            var param5 = argsList.Find(x => x.ToUpper().StartsWith("/CARDTYPE:"));
+            var cardTypeParam = argsList.Find(x => x.ToUpper().StartsWith("/CARDTYPE:"));
             // An empty /CARDTYPE: value is allowed and leaves CardType null. Only a value that is
             // not empty and is not recognised is rejected. /FORMAT below follows the same rule.
-            item.ParameterItem.CardType = param5.IsNotEmpty() ? CardTypeItems.Of(param5.Substring("/CARDTYPE:".Length)) : null;
+            item.ParameterItem.CardType = cardTypeParam.IsNotEmpty() ? CardTypeItems.Of(cardTypeParam.Substring("/CARDTYPE:".Length)) : null;
 
-            if (param5.IsNotEmpty() && param5.Substring("/CARDTYPE:".Length).IsNotEmpty() && item.ParameterItem.CardType == null)
+            if (cardTypeParam.IsNotEmpty() && cardTypeParam.Substring("/CARDTYPE:".Length).IsNotEmpty() && item.ParameterItem.CardType == null)
             {
                 // 非現実的な指定。
                 throw new ArgumentException(String.Format(Resources.ParametersFraudOfInvalidParam, "/CARDTYPE:"));
             }
 
             // 名刺データファイル形式取得指定
-            var param6 = argsList.Find(x => x.ToUpper().StartsWith("/FORMAT:"));
-            item.ParameterItem.CardFormat = param6.IsNotEmpty() ? CardFormatItems.Of(param6.Substring("/FORMAT:".Length)) : null;
+            var formatParam = argsList.Find(x => x.ToUpper().StartsWith("/FORMAT:"));
+            item.ParameterItem.CardFormat = formatParam.IsNotEmpty() ? CardFormatItems.Of(formatParam.Substring("/FORMAT:".Length)) : null;
 
-            if (param6.IsNotEmpty() && param6.Substring("/FORMAT:".Length).IsNotEmpty() && item.ParameterItem.CardFormat == null)
+            if (formatParam.IsNotEmpty() && formatParam.Substring("/FORMAT:".Length).IsNotEmpty() && item.ParameterItem.CardFormat == null)
             {
                 // 非現実的な指定。
                 throw new ArgumentException(String.Format(Resources.ParametersFraudOfInvalidParam, "/FORMAT:"));
             }
 
             // ゴミ箱に移動
-            var param10 = argsList.Find(x => x.ToUpper().StartsWith("/TRASH"));
-            item.ParameterItem.IsTrash = (param10 != null);
+            var trashParam = argsList.Find(x => x.ToUpper().StartsWith("/TRASH"));
+            item.ParameterItem.IsTrash = (trashParam != null);
         }
 
         /// <summary>
@@ -1047,12 +1047,12 @@ namespace Calnonor.Domain.Service
             }
 
             // JOB
-            var param1 = argsList.Find(x => x.ToUpper().StartsWith("/JOB:"));
-            if (param1 != null)
+            var jobParam = argsList.Find(x => x.ToUpper().StartsWith("/JOB:"));
+            if (jobParam != null)
             {
                 // An empty "/JOB:" falls back to the configured default job file.
-                var path = (param1.Substring("/JOB:".Length).IsNotEmpty()) ?
-                                param1.Substring("/JOB:".Length) :
+                var path = (jobParam.Substring("/JOB:".Length).IsNotEmpty()) ?
+                                jobParam.Substring("/JOB:".Length) :
                                     Config.GetInstance().DefaultJobFilePath;
 
                 var csService = new DococardSettingService();
@@ -1067,48 +1067,48 @@ namespace Calnonor.Domain.Service
             }
 
             // USER
-            param1 = argsList.Find(x => x.ToUpper().StartsWith("/USER:"));
-            if (param1 != null)
+            var userParam = argsList.Find(x => x.ToUpper().StartsWith("/USER:"));
+            if (userParam != null)
             {
                 // A new user clears the stored password and key, so the job file's credentials are
                 // never mixed with another account.
-                item.BasicItem.UserId = param1.Substring("/USER:".Length);
+                item.BasicItem.UserId = userParam.Substring("/USER:".Length);
                 item.BasicItem.Password = string.Empty;
                 item.BasicItem.SecretAccessKey = string.Empty;
             }
 
             // PASS
-            var param2 = argsList.Find(x => x.ToUpper().StartsWith("/PASS:"));
-            if (param2 != null)
+            var passParam = argsList.Find(x => x.ToUpper().StartsWith("/PASS:"));
+            if (passParam != null)
             {
-                item.BasicItem.Password = param2.Substring("/PASS:".Length);
+                item.BasicItem.Password = passParam.Substring("/PASS:".Length);
             }
 
             // CRED
-            var param3 = argsList.Find(x => x.ToUpper().StartsWith("/CRED:"));
-            if (param2 == null && param3 != null)
+            var credParam = argsList.Find(x => x.ToUpper().StartsWith("/CRED:"));
+            if (passParam == null && credParam != null)
             {
-                item.BasicItem.SecretAccessKey = param3.Substring("/CRED:".Length);
+                item.BasicItem.SecretAccessKey = credParam.Substring("/CRED:".Length);
             }
 
             // SINCE
-            var param10 = argsList.Find(x => x.ToUpper().StartsWith("/SINCE:"));
-            if(param10 != null)
+            var sinceParam = argsList.Find(x => x.ToUpper().StartsWith("/SINCE:"));
+            if(sinceParam != null)
             {
-                item.ParameterItem.SinceString = param10.Substring("/SINCE:".Length);
+                item.ParameterItem.SinceString = sinceParam.Substring("/SINCE:".Length);
             }
 
             // SINCEが空でないのに、日付に入れませんデー
-            if (param10.IsNotEmpty() && item.ParameterItem.SinceString.IsEmpty())
+            if (sinceParam.IsNotEmpty() && item.ParameterItem.SinceString.IsEmpty())
             {
                 throw new ArgumentException(String.Format(Resources.ParametersFraudOfInvalidParam, "/SINCE:"));
             }
 
             // 出力先指定
-            var param11 = argsList.Find(x => x.ToUpper().StartsWith("/OUTPUT:"));
-            if (param11 != null)
+            var outputParam = argsList.Find(x => x.ToUpper().StartsWith("/OUTPUT:"));
+            if (outputParam != null)
             {
-                item.ParameterItem.OutputDirPath = param11.Substring("/OUTPUT:".Length);
+                item.ParameterItem.OutputDirPath = outputParam.Substring("/OUTPUT:".Length);
             }
 
             // 検査

@@ -128,7 +128,7 @@ namespace Calnonor.Domain.Service
         /// <summary>
         /// HttpRequest時のバケットヘッダー情報のログを出力する
         /// </summary>
-        public static string OutputHttpBuketRequestHeaderLogs(HttpWebRequest req, string id)
+        public static string OutputHttpBucketRequestHeaderLogs(HttpWebRequest req, string id)
         {
             return string.Format(Resources.HttpRequestBucketHeaderLogTemplate, id, req.UserAgent);
         }

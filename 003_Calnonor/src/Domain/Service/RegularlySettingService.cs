@@ -111,14 +111,14 @@ namespace Calnonor.Domain.Service
         /// /監視プロセスの再起動
         /// </summary>
         /// <returns></returns>
-        public bool WatchreReStart()
+        public bool WatcherRestart()
         {
             try
             {
                 // Every running watcher process with this name is killed, not only one started by
                 // this user session, so that exactly one instance runs after the restart.
-                var workProcessdList = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(Config.GetInstance().DirectoryWatcherExeName));
-                foreach (var proc in workProcessdList)
+                var watcherProcesses = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(Config.GetInstance().DirectoryWatcherExeName));
+                foreach (var proc in watcherProcesses)
                 {
                     proc.Kill();
                     proc.Dispose();
@@ -159,7 +159,7 @@ namespace Calnonor.Domain.Service
                 // Each option is wrapped in double quotes so values with spaces stay one argument;
                 // EscapeArgument backslash-escapes quotes inside the value so it cannot end the
                 // quoted argument early.
-                options.Append($"\"/CRED:" + $"{EscapeArgument(setting.BasicItem.EncryptSecretAccessKey)}\" ");
+                options.Append($"\"/CRED:{EscapeArgument(setting.BasicItem.EncryptSecretAccessKey)}\" ");
                 options.Append($"\"/DIR:{EscapeArgument(setting.BasicItem.UploadPath)}\" ");
                 options.Append($"\"/DEVICE:{EscapeArgument(setting.DeviceId)}\" ");
                 options.Append($"\"/USER:{EscapeArgument(setting.BasicItem.UserId)}\" ");

@@ -15,7 +15,7 @@ namespace Calnonor.Domain.Service
         /// Remoting チャンネルポート生成
         /// </summary>
         /// <returns></returns>
-        public static string GetChanelPort()
+        public static string GetChannelPort()
         {
             return string.Format("ipcCalnonor_{0}", Environment.UserName); 
         }
@@ -24,9 +24,9 @@ namespace Calnonor.Domain.Service
         /// Remoting URI取得
         /// </summary>
         /// <returns></returns>
-        public static string GetRemotingObjChanelUri()
+        public static string GetRemotingObjChannelUri()
         {
-            return string.Format("ipc://{0}/{1}", GetChanelPort(), GetRemotingObjUniqueURI());
+            return string.Format("ipc://{0}/{1}", GetChannelPort(), GetRemotingObjUniqueURI());
         }
 
         /// <summary>

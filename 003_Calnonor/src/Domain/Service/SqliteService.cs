@@ -93,7 +93,7 @@ namespace Calnonor.Domain.Service
         {
             if (errorFlag != true)
             {
-                DeleByLimit();
+                DeleteByLimit();
             }
 
             // Same reset-and-check sequence as GetFileData.
@@ -239,7 +239,7 @@ namespace Calnonor.Domain.Service
         /// <summary>
         /// 件数上限を超えているかを確認し、古いファイルから、指定件数分だけを削除
         /// </summary>
-        private void DeleByLimit()
+        private void DeleteByLimit()
         {
             try
             {
@@ -258,10 +258,10 @@ namespace Calnonor.Domain.Service
                     if (count > Config.GetInstance().DbAllDataLimit)
                     {
                         //上限に満たない古い日付を取得し、一覧を取得
-                        var limiteDate = DateTime.Now.AddDays(-Config.GetInstance().DbLimitDay);
+                        var limitDate = DateTime.Now.AddDays(-Config.GetInstance().DbLimitDay);
                         using (var tran = conn.BeginTransaction())
                         {
-                            var items = adapter.SelectByLimitDate(limiteDate, Config.GetInstance().DBTargetTopCount);
+                            var items = adapter.SelectByLimitDate(limitDate, Config.GetInstance().DBTargetTopCount);
                             adapter.Delete(items);
                             tran.Commit();
                         }
@@ -279,7 +279,7 @@ namespace Calnonor.Domain.Service
                 Logger.Error(ex.Message);
                 errorFlag = true;
                 tryCount++;
-                DeleByLimit();
+                DeleteByLimit();
             }
         }
         /// <summary>
@@ -303,7 +303,7 @@ namespace Calnonor.Domain.Service
                         adapter.Delete(items);
                         tran.Commit();
                     }
-                    // Same post-commit vacuum as in DeleByLimit.
+                    // Same post-commit vacuum as in DeleteByLimit.
                     adapter.Vacuum();
                     conn.Close();
                     // 成功したので、前の失敗で立てたフラグを下ろす

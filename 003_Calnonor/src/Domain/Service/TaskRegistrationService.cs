@@ -39,7 +39,7 @@ namespace Calnonor.Domain.Service
             //バックグランドで定期的に転送するため、0を設定
             taskItem.Duration = new TimeSpan(0);
 
-            taskItem.ProgramPass = Config.GetInstance().CopyToolExeName;
+            taskItem.ProgramPath = Config.GetInstance().CopyToolExeName;
 
             var setting = new RegularlySettingService();
             // The quotes enclose the switch and the path together so a path with spaces reaches
@@ -94,7 +94,7 @@ namespace Calnonor.Domain.Service
                         trigger.Repetition.Interval = taskItem.Interval;
                         task.Triggers.Add(trigger);
 
-                        task.Actions.Add(new ExecAction(taskItem.ProgramPass, taskItem.Arguments, taskItem.WorkingDirectory));
+                        task.Actions.Add(new ExecAction(taskItem.ProgramPath, taskItem.Arguments, taskItem.WorkingDirectory));
 
                         // Chained assignment: both battery conditions are set to false, so the
                         // task also runs on battery power.

@@ -130,7 +130,7 @@ namespace Calnonor.Domain.Service
                 waiting.ChangeLabel("アップロード対象データの情報を取得しています。");
 
                 // 差分情報取得
-                remoteObject = Activator.GetObject(typeof(IpcRemoteObject), RemotingService.GetRemotingObjChanelUri()) as IpcRemoteObject;
+                remoteObject = Activator.GetObject(typeof(IpcRemoteObject), RemotingService.GetRemotingObjChannelUri()) as IpcRemoteObject;
                 var serviceResult = GetUploadTargetList(setting.BasicItem.UploadPath);
                 // Only a watcher answer with zero changes ends the run early, as a success. An
                 // empty full scan falls through, so remote leftovers can still be deleted.
@@ -174,7 +174,7 @@ namespace Calnonor.Domain.Service
 
                 // お知らせ情報取得
                 var notice = target.GetNoticeData(setting);
-                OutputNoticeLosg(notice);
+                OutputNoticeLogs(notice);
                 // A failed notice fetch is logged and the watcher is reset, but the upload still
                 // goes ahead.
                 if (!notice.IsSuccess)
@@ -299,14 +299,14 @@ namespace Calnonor.Domain.Service
                 uploadSummary.CopySummaryItems.ProcessedCounts = targetList.FindAll(d => d.ActionType != TargetObjectData.UploadActionType.NoneObject).Count;
 
                 waiting.SetMaxTargetCount(targetList.Where(data => data.ActionType != TargetObjectData.UploadActionType.NoneObject).Count());
-                var orderedUpdateTartgetList = targetList.ToLookup(d => d.ActionType)[TargetObjectData.UploadActionType.DeletedObject].OrderBy(x => x.TargetKeyName.Length);
+                var orderedDeleteTargetList = targetList.ToLookup(d => d.ActionType)[TargetObjectData.UploadActionType.DeletedObject].OrderBy(x => x.TargetKeyName.Length);
 
                 var abort = false;
                 // Deletes run deepest key first, because the descending order by key length wins
                 // over the ascending order from the line above. For "cab/a/b.txt" and "cab/a/",
                 // the file goes before its folder, so a folder is never removed while the cabinet
                 // still holds keys under it.
-                foreach (var deleteData in (orderedUpdateTartgetList.OrderByDescending(x => x.TargetKeyName.Length)))
+                foreach (var deleteData in (orderedDeleteTargetList.OrderByDescending(x => x.TargetKeyName.Length)))
                 {
                     //削除対象処理
                     if (abortResult != null && abort)
@@ -1132,7 +1132,7 @@ namespace Calnonor.Domain.Service
             return result;
         }
 
-        private void OutputNoticeLosg(DocabGetNoticeResult notice)
+        private void OutputNoticeLogs(DocabGetNoticeResult notice)
         {
             if (!notice.IsSuccess)
             {

@@ -57,20 +57,20 @@ namespace Calnonor.Utilities.Common
         /// </summary>
         private static string GetFileSystemPath(Environment.SpecialFolder folder)
         {
-            var zPath = Path.Combine(
+            var path = Path.Combine(
                 Environment.GetFolderPath(folder),
                 CompanyDirectoryName,
                 Config.GetInstance().GetAssemblySystemName());
 
             lock (typeof(Application))
             {
-                if (!Directory.Exists(zPath))
+                if (!Directory.Exists(path))
                 {
-                    Directory.CreateDirectory(zPath);
+                    Directory.CreateDirectory(path);
                 }
             }
 
-            return zPath;
+            return path;
         }
     }
 }

@@ -168,7 +168,7 @@ namespace Calnonor.Domain.Models.Configuration
             return DateTime.Parse(ErrorContentLastModifiedDate, CultureInfo.InvariantCulture);
         }
 
-        public string GetUserAgentApplicatioName()
+        public string GetUserAgentApplicationName()
         {
             return UserAgentApplicationName;
         }

@@ -17,12 +17,12 @@ namespace Calnonor.Domain.Models.Dococard {
         public static readonly ShareType SharedType = new ShareType(3, "SHARED", 3);
 
         private readonly byte id;
-        private readonly string prameterValue;
+        private readonly string parameterValue;
         private readonly int displayIndex;
 
         private ShareType(byte id, string paramKey, int displayIndex) {
             this.id = id;
-            this.prameterValue = paramKey;
+            this.parameterValue = paramKey;
             this.displayIndex = displayIndex;
             // Dictionary.Add throws on a repeated id, so each new share type needs an id not yet
             // used.
@@ -30,7 +30,7 @@ namespace Calnonor.Domain.Models.Dococard {
         }
 
         public byte Id { get { return id; } }
-        public string ParameterValue { get { return prameterValue; } }
+        public string ParameterValue { get { return parameterValue; } }
         public int DisplayIndex { get { return displayIndex; } }
         /// <summary>
         /// Throws KeyNotFoundException for any id other than 1, 2 or 3; there is no fallback to

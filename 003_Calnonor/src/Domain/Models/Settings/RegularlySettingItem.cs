@@ -50,7 +50,7 @@ namespace Calnonor.Domain.Models.Settings
         /// <summary>
         /// 新しいデバイスIDを発行します。
         /// </summary>
-        public void PubishDeviceId()
+        public void PublishDeviceId()
         {
             // Assigning through the property encrypts the new ID as well.
             this.DeviceId = Repositories.Devices.DeviceId.Publish();

@@ -28,7 +28,7 @@ namespace Calnonor.Domain.Models.Task
             set;
         }
 
-        public string ProgramPass
+        public string ProgramPath
         {
             get;
             set;

@@ -23,7 +23,7 @@ namespace Calnonor.Domain.Repositories.Net
 		 
 		 #region フィールド
         // プロトコル
-        const string Procotol = "https";
+        const string Protocol = "https";
 
         /// <summary>
         /// ロガー
@@ -118,7 +118,7 @@ namespace Calnonor.Domain.Repositories.Net
             try
             {
                 HttpWebRequest webreq = GetWebreq(setting, docabAuthoricatsionItem, resource, null);
-                Logger.Info(OutputLogsService.OutputHttpBuketRequestHeaderLogs(webreq, setting.BasicItem.UserId));
+                Logger.Info(OutputLogsService.OutputHttpBucketRequestHeaderLogs(webreq, setting.BasicItem.UserId));
                 // Only reaching the resource matters; the response body is not read. A non-success
                 // status raises WebException.
                 webreq.GetResponse().Close();
@@ -453,7 +453,7 @@ namespace Calnonor.Domain.Repositories.Net
         private string CreateURL(string resource, List<string> param)
         {
             Config config = Config.GetInstance(Config.SystemType.None);
-            string result = string.Format("{0}://{1}{2}", Procotol, config.GetHost(), resource);
+            string result = string.Format("{0}://{1}{2}", Protocol, config.GetHost(), resource);
             bool isFirst = true;
             // A null list yields the bare URL; an empty list gives the same result.
             if (param == null)

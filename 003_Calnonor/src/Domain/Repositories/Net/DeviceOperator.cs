@@ -19,8 +19,8 @@ namespace Calnonor.Domain.Repositories.Net
     public class DeviceOperator
     {
         #region フィールド変数
-        private const string Procotol = "https";
-        private const string Resouce = "/api/usr/common/account/devices/pc1copy";
+        private const string Protocol = "https";
+        private const string Resource = "/api/usr/common/account/devices/pc1copy";
 
         #endregion
 
@@ -62,7 +62,7 @@ namespace Calnonor.Domain.Repositories.Net
             // IDを発行する
             if (setting.DeviceId.IsEmpty())
             {
-                setting.PubishDeviceId();
+                setting.PublishDeviceId();
             }
 
             // Bodyデータ設定
@@ -81,7 +81,7 @@ namespace Calnonor.Domain.Repositories.Net
                 ContentTypeValue = "application/json",
                 HeaderDate = TimeZoneInfo.ConvertTimeToUtc(DateTime.Now),
                 NormalizeDocabHeader = string.Empty,
-                NormalizeResource = Resouce
+                NormalizeResource = Resource
             };
 
             try
@@ -189,7 +189,7 @@ namespace Calnonor.Domain.Repositories.Net
                 ContentTypeValue = string.Empty,
                 HeaderDate = TimeZoneInfo.ConvertTimeToUtc(DateTime.Now),
                 NormalizeDocabHeader = string.Empty,
-                NormalizeResource = Resouce
+                NormalizeResource = Resource
             };
 
             try
@@ -302,7 +302,7 @@ namespace Calnonor.Domain.Repositories.Net
                 ContentTypeValue = "application/json",
                 HeaderDate = TimeZoneInfo.ConvertTimeToUtc(DateTime.Now),
                 NormalizeDocabHeader = string.Empty,
-                NormalizeResource = Resouce
+                NormalizeResource = Resource
             };
 
             try
@@ -407,9 +407,9 @@ namespace Calnonor.Domain.Repositories.Net
         {
             var config = Config.GetInstance();
             string url = string.Format("{0}://{1}{2}",
-                Procotol,
+                Protocol,
                 config.AppHost,
-                Resouce);
+                Resource);
 
             bool isFirst = true;
             param.ForEach(x =>
@@ -513,9 +513,9 @@ namespace Calnonor.Domain.Repositories.Net
                     return new DocabErrorData(msg, req, code, advice);
                 }
             }
-            catch(Exception catchedException)
+            catch(Exception caughtException)
             {
-                Logger.Error(catchedException.Message, catchedException);
+                Logger.Error(caughtException.Message, caughtException);
                 return new DocabErrorData(Properties.Resources.ErrorMessageOfNetWorkAccess);
             }
         }

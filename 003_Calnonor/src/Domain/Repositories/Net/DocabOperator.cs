@@ -27,7 +27,7 @@ namespace Calnonor.Domain.Repositories.Net
         /// <summary>
         /// プロトコル
         /// </summary>
-        private const string Procotol = "https";
+        private const string Protocol = "https";
 
         /// <summary>
         /// 最大取得件数キー
@@ -187,7 +187,7 @@ namespace Calnonor.Domain.Repositories.Net
             try
             {
                 HttpWebRequest webreq = GetWebreq(setting, auth, resource, null);
-                Logger.Info(OutputLogsService.OutputHttpBuketRequestHeaderLogs(webreq, setting.BasicItem.UserId));
+                Logger.Info(OutputLogsService.OutputHttpBucketRequestHeaderLogs(webreq, setting.BasicItem.UserId));
 
                 XmlDocument responseBodyXml = new XmlDocument();
                 // メッセージの送信
@@ -1256,15 +1256,15 @@ namespace Calnonor.Domain.Repositories.Net
             {
                 try
                 {
-                    var webResonse = ex.Response as HttpWebResponse;
-                    if (webResonse != null)
+                    var webResponse = ex.Response as HttpWebResponse;
+                    if (webResponse != null)
                     {
                         // For HEAD requests, a 404 is not treated as an error. It returns a
                         // successful result with IsAddObject = true, meaning the object does not
                         // exist yet and would need to be added.
-                        if (ex.Status == WebExceptionStatus.ProtocolError && webResonse.StatusCode == HttpStatusCode.NotFound)
+                        if (ex.Status == WebExceptionStatus.ProtocolError && webResponse.StatusCode == HttpStatusCode.NotFound)
                         {
-                            Logger.Info(OutputLogsService.OutputHttpWebResponseLogs(webResonse));
+                            Logger.Info(OutputLogsService.OutputHttpWebResponseLogs(webResponse));
 
                             return new DocabHeadObjectHeadderResult(new HeadObjectHeadder() { IsAddObject = true });
                         }
@@ -1732,7 +1732,7 @@ namespace Calnonor.Domain.Repositories.Net
         private string CreateURL(string resource, params string[] param)
         {
             Config config = Config.GetInstance(Config.SystemType.None);
-            string uri = $"{Procotol}://{config.GetHost()}{resource}";
+            string uri = $"{Protocol}://{config.GetHost()}{resource}";
 
             bool isFirst = true;
             param.ForEach(x =>

@@ -18,9 +18,9 @@ namespace Calnonor.Domain.Repositories.Net
 
             try
             {
-                // WMI（" Windows Management Inst1rumentation"）OSクラスの指定
-                using var Class = new ManagementClass("Win32_OperatingSystem");
-                using var instances = Class.GetInstances();
+                // WMI（" Windows Management Instrumentation"）OSクラスの指定
+                using var managementClass = new ManagementClass("Win32_OperatingSystem");
+                using var instances = managementClass.GetInstances();
                 foreach (ManagementObject o in instances)
                 {
                     // ①[Caption]：OS名

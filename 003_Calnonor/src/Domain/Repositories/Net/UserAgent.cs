@@ -32,13 +32,13 @@ namespace Calnonor.Domain.Repositories.Net
         /// <returns></returns>
         public static string GetUserAgentInfo(string deviceId)
         {
-            var di = Config.GetInstance(Config.SystemType.None);
+            var config = Config.GetInstance(Config.SystemType.None);
             var osVer = Environment.OSVersion;
 
             //「Common.PCSystemVersion」　　仕様バージョン ※Config内部で管理
             var UAFormat = "{0}/{1} ({2}; {3}; {4}) {5} {6}";           //  User-Agentのフォーマット形式
-            var UAApplName = di.GetUserAgentApplicatioName();           //  {0} アプリケーション名称(SN(Calnonor)・SN(FormO)・SN(CopyDashNode))
-            var UASysVer = di.PCSystemVersion;                          //  {1} システムバージョン(2015リプレース：2.01)・V2(2016リプレース：V2.0)。
+            var UAApplName = config.GetUserAgentApplicationName();           //  {0} アプリケーション名称(SN(Calnonor)・SN(FormO)・SN(CopyDashNode))
+            var UASysVer = config.PCSystemVersion;                          //  {1} システムバージョン(2015リプレース：2.01)・V2(2016リプレース：V2.0)。
             var UABrowserNm = "Windows";                                //  {2} ブラウザ(OSの名称「Windows」)。
             var UABrowserVer = string.Format("{0} {1}.{2}",             //  {3} ブラウザバージョン(OSのプラットフォーム メジャー.マイナーバージョン)
                 osVer.Platform.ToString(),
