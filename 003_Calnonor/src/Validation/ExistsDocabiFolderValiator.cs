@@ -45,23 +45,23 @@ namespace Calnonor.Validation
             }
 
 
-            ConfigSettingService acctmgr = new ConfigSettingService(setting);
+            ConfigSettingService service = new ConfigSettingService(setting);
             // The bucket is passed by reference, so a caller using the public overload that takes
             // a bucket gets the result of the lookup back.
-            var result2 = acctmgr.ExistTargetObjects(setting, key, ref bucket);
+            var existsResult = service.ExistTargetObjects(setting, key, ref bucket);
 
-            if (!result2.IsSuccess)
+            if (!existsResult.IsSuccess)
             {
-                if (result2.ErrorData.ErrorCase == DocabErrorCase.Forbidden)
+                if (existsResult.ErrorData.ErrorCase == DocabErrorCase.Forbidden)
                 {
                     message = @"指定されたどこキャビフォルダにアクセス出来ませんでした。";
                 }
                 else
                 {
-                    message = result2.ErrorData.ErrorMessage;
+                    message = existsResult.ErrorData.ErrorMessage;
                 }
             }
-            else if (!result2.ExistsDocabFolder)
+            else if (!existsResult.ExistsDocabFolder)
             {
                 message = @"指定されたどこキャビフォルダが存在しませんでした。";
             }

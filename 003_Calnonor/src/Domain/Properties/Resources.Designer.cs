@@ -340,9 +340,9 @@ namespace Calnonor.Domain.Properties {
         /// <summary>
         ///   ローカライズされた FILE:{0} に類似している文字列を検索します。
         /// </summary>
-        internal static string HttpResponceFileLogTemplat {
+        internal static string HttpResponseFileLogTemplate {
             get {
-                return ResourceManager.GetString("HttpResponceFileLogTemplat", resourceCulture);
+                return ResourceManager.GetString("HttpResponseFileLogTemplate", resourceCulture);
             }
         }
         

@@ -104,7 +104,7 @@ namespace Calnonor.Domain.Service
         /// <summary>
         /// HttpRequest時のヘッダー情報のログを出力する
         /// </summary>
-        public static string OutputHttpRequestHeaderLogs(HttpWebRequest req, string resouce)
+        public static string OutputHttpRequestHeaderLogs(HttpWebRequest req, string resource)
         {
             string lastModify = string.Empty;
             string contentType = string.Empty;
@@ -138,24 +138,24 @@ namespace Calnonor.Domain.Service
         /// </summary>
         public static string OutputHttpWebResponseLogs(HttpWebResponse webres)
         {
-            string Status = $"{(int)webres.StatusCode} {webres.StatusCode}";
+            string status = $"{(int)webres.StatusCode} {webres.StatusCode}";
             string requestId = string.Empty;
 
             foreach (string key in webres.Headers.AllKeys)
             {
                 if (key == DocabRequestIdKey)
                 {
-                    requestId = webres.Headers[DocabRequestIdKey].ToString();
+                    requestId = webres.Headers[DocabRequestIdKey];
                     break;
                 }
                 if (key == AppStrRequestIdKey)
                 {
-                    requestId = webres.Headers[AppStrRequestIdKey].ToString();
+                    requestId = webres.Headers[AppStrRequestIdKey];
                     break;
                 }
             }
 
-            return string.Format(Properties.Resources.HttpResponseLogTemplate, Status, requestId);
+            return string.Format(Properties.Resources.HttpResponseLogTemplate, status, requestId);
         }
 
         /// <summary>
@@ -171,7 +171,7 @@ namespace Calnonor.Domain.Service
         /// </summary>
         public static string OutputHttpResponseFileLogs(string path)
         {
-            return string.Format(Properties.Resources.HttpResponceFileLogTemplat, path);
+            return string.Format(Properties.Resources.HttpResponseFileLogTemplate, path);
         }
 
         /// <summary>
@@ -360,13 +360,13 @@ namespace Calnonor.Domain.Service
 
                 foreach (Microsoft.Win32.TaskScheduler.Action act in task.Definition.Actions)
                 {
-                    ExecAction exac = act as ExecAction;
+                    ExecAction execAction = act as ExecAction;
 
                     Logger.InfoFormat("======= 操作 [{0}]", aCounter);
 
-                    Logger.InfoFormat("プログラム/スクリプト:{0}", exac.Path);
-                    Logger.InfoFormat("開始(オプション):{0}", exac.WorkingDirectory);
-                    Logger.InfoFormat("引数:{0}", exac.Arguments);
+                    Logger.InfoFormat("プログラム/スクリプト:{0}", execAction.Path);
+                    Logger.InfoFormat("開始(オプション):{0}", execAction.WorkingDirectory);
+                    Logger.InfoFormat("引数:{0}", execAction.Arguments);
 
                     aCounter++;
                 }

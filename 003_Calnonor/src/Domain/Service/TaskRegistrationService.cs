@@ -216,18 +216,12 @@ namespace Calnonor.Domain.Service
         {
             try
             {
-                //戻る用
-                var taskList = new List<TaskRegistrationItem>();
-
                 // The service and folder are not disposed here: the caller reads the returned
                 // collection, which stays bound to them.
                 var service = new TaskService();
                 var folder = service.GetFolder(Config.GetInstance().TaskFolderName);
                 // An empty pattern matches every task in the folder.
-                using (TaskCollection tasks = folder.GetTasks(new Regex("")))
-                {
-                    return folder.GetTasks(new Regex(""));
-                }
+                return folder.GetTasks(new Regex(""));
             }
             catch (Exception ex)
             {

@@ -49,7 +49,7 @@ namespace Calnonor.Domain.Models.Settings
 
         private readonly byte id;
         private readonly string displayName;
-        private readonly string displayName2;
+        private readonly string shortDisplayName;
         private readonly TimeSpan val;
 
         /// <summary>
@@ -65,11 +65,11 @@ namespace Calnonor.Domain.Models.Settings
         /// <param name="val">
         /// 値。
         /// </param>
-        private UploadIntervalItems(byte id, string displayName, string displayName2, TimeSpan val)
+        private UploadIntervalItems(byte id, string displayName, string shortDisplayName, TimeSpan val)
         {
             this.id = id;
             this.displayName = displayName;
-            this.displayName2 = displayName2;
+            this.shortDisplayName = shortDisplayName;
             this.val = val;
             // Dictionary.Add throws on a duplicate ID, so every item needs a unique ID.
             Values.Add(id, this);
@@ -86,9 +86,9 @@ namespace Calnonor.Domain.Models.Settings
         public string DisplayName { get => this.displayName; }
 
         /// <summary>
-        /// 表示名(2)を取得します。
+        /// 短い表示名を取得します。
         /// </summary>
-        public string DisplayName2 { get => this.displayName2; }
+        public string ShortDisplayName { get => this.shortDisplayName; }
 
         /// <summary>
         /// 時間を取得します。

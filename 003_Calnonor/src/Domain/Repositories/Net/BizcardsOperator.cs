@@ -104,7 +104,7 @@ namespace Calnonor.Domain.Repositories.Net
             AccessInitialize();
 
             string resource = "/app/bizcards";
-			DocabAuthorizationItem docabAuthoricatsionItem = new DocabAuthorizationItem()
+			DocabAuthorizationItem docabAuthorizationItem = new DocabAuthorizationItem()
 			{
                 HttpMethod = "GET",
                 ContentHeaderMd5Value = string.Empty,
@@ -117,7 +117,7 @@ namespace Calnonor.Domain.Repositories.Net
 
             try
             {
-                HttpWebRequest webreq = GetWebreq(setting, docabAuthoricatsionItem, resource, null);
+                HttpWebRequest webreq = GetWebreq(setting, docabAuthorizationItem, resource, null);
                 Logger.Info(OutputLogsService.OutputHttpBucketRequestHeaderLogs(webreq, setting.BasicItem.UserId));
                 // Only reaching the resource matters; the response body is not read. A non-success
                 // status raises WebException.
@@ -172,7 +172,7 @@ namespace Calnonor.Domain.Repositories.Net
             }
             AccessInitialize();
 
-			DocabAuthorizationItem docabAuthoricatsionItem = new DocabAuthorizationItem()
+			DocabAuthorizationItem docabAuthorizationItem = new DocabAuthorizationItem()
 			{
                 HttpMethod = "GET",
                 ContentHeaderMd5Value = string.Empty,
@@ -185,7 +185,7 @@ namespace Calnonor.Domain.Repositories.Net
 
             try
             {
-                HttpWebRequest webreq = GetWebreq(setting, docabAuthoricatsionItem, resource, paramlist);
+                HttpWebRequest webreq = GetWebreq(setting, docabAuthorizationItem, resource, paramlist);
 
                 // 4 MiB buffer (4 × 1024 × 1024 bytes); each Read may return fewer bytes, and only
                 // the returned count is written.
@@ -295,7 +295,7 @@ namespace Calnonor.Domain.Repositories.Net
             AccessInitialize();
 
             string resource = string.Format("/app/bizcards/cards/{0}/image", id);
-			DocabAuthorizationItem docabAuthoricatsionItem = new DocabAuthorizationItem()
+			DocabAuthorizationItem docabAuthorizationItem = new DocabAuthorizationItem()
             {
                 HttpMethod = "GET",
                 ContentHeaderMd5Value = string.Empty,
@@ -310,7 +310,7 @@ namespace Calnonor.Domain.Repositories.Net
             {
 
                 
-                HttpWebRequest webreq = GetWebreq(setting, docabAuthoricatsionItem, resource, null);
+                HttpWebRequest webreq = GetWebreq(setting, docabAuthorizationItem, resource, null);
 
                 const int bufferSize = 4194304;
                 using (HttpWebResponse response = webreq.GetResponse() as HttpWebResponse)
@@ -396,11 +396,11 @@ namespace Calnonor.Domain.Repositories.Net
         /// </summary>
         /// <param name="setting">設定項目管理クラス</param>
         /// <param name="auth">DOCAB認証情報</param>
-        /// <param name="resouce">リソース</param>
+        /// <param name="resource">リソース</param>
         /// <param name="param">パラメータ</param>
         /// <param name="headerDic">ヘッダーの加算に使用する</param>
         /// <returns>HttpWebRequest</returns>
-        private HttpWebRequest GetWebreq(SettingItemAbstract setting, DocabAuthorizationItem auth, string resouce, List<string> param, Dictionary<string, string> headerDic = null)
+        private HttpWebRequest GetWebreq(SettingItemAbstract setting, DocabAuthorizationItem auth, string resource, List<string> param, Dictionary<string, string> headerDic = null)
         {
             // SecurityProtocol is also process-wide; setting it before each request means the
             // connection negotiates TLS 1.2 only, whatever another component set earlier.
@@ -409,7 +409,7 @@ namespace Calnonor.Domain.Repositories.Net
             // The signature covers the method, content type, date and resource in auth, so these
             // fields must match what the request actually sends.
             string headerAuthorization = DocabAuthorization.CreateAuthorizationString(auth, setting.BasicItem.UserId, setting.BasicItem.SecretAccessKey, DocabAuthorization.OperatorType.Bizcards);
-            string url = CreateURL(resouce, param);
+            string url = CreateURL(resource, param);
 
             HttpWebRequest webreq = WebRequest.Create(url) as HttpWebRequest;
 

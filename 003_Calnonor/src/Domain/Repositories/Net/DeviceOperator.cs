@@ -474,10 +474,10 @@ namespace Calnonor.Domain.Repositories.Net
                     {
                         req = requestIdList[0].InnerText;
                     }
-                    XmlNodeList codingList = xmlDoc.GetElementsByTagName("Code");
-                    if (codingList != null && codingList.Count > 0)
+                    XmlNodeList codeList = xmlDoc.GetElementsByTagName("Code");
+                    if (codeList != null && codeList.Count > 0)
                     {
-                        code = codingList[0].InnerText;
+                        code = codeList[0].InnerText;
                     }
 
                     // 取得したコードが、ブランクだった場合は、Calnonorの情報を表示

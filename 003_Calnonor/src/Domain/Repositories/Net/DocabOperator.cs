@@ -1842,11 +1842,11 @@ namespace Calnonor.Domain.Repositories.Net
         /// </summary>
         /// <param name="setting">設定情報</param>
         /// <param name="auth">認証格納クラス</param>
-        /// <param name="resouce">URLに含まれるResource部</param>
+        /// <param name="resource">URLに含まれるResource部</param>
         /// <param name="param">クエリ</param>
         /// <param name="headerDic">ヘッダの設定情報</param>
         /// <returns>Httpリクエスト</returns>
-        private HttpWebRequest GetWebreq(SettingItemAbstract setting, DocabAuthorizationItem auth, string resouce, string[] param, Dictionary<string, string> headerDic = null)
+        private HttpWebRequest GetWebreq(SettingItemAbstract setting, DocabAuthorizationItem auth, string resource, string[] param, Dictionary<string, string> headerDic = null)
         {
             // Tls12 を指定
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
@@ -1855,7 +1855,7 @@ namespace Calnonor.Domain.Repositories.Net
             string signature = DocabAuthorization.CreateAuthorizationString(auth, setting.BasicItem.UserId, setting.BasicItem.SecretAccessKey, DocabAuthorization.OperatorType.Docab);
 
             // 認証先URL
-            string uri = CreateURL(resouce, param);
+            string uri = CreateURL(resource, param);
 
             // Httpリクエスト準備
             HttpWebRequest webreq = WebRequest.Create(uri) as HttpWebRequest;
