@@ -52,21 +52,21 @@ namespace Calnonor.Validation
         /// <summary>
         /// ユーザ認証を行い、成功すればバケット情報を取得する。
         /// </summary>
-        private static bool Validate4Cabinet(SettingItemAbstract setting, ref string messagge)
+        private static bool Validate4Cabinet(SettingItemAbstract setting, ref string message)
         {
             // Callers of this overload do not need the bucket, so a local receives it and it is
             // discarded.
             DocabGetBucketResult bucket = null;
-            return Validate4Cabinet(setting, ref messagge, ref bucket);
+            return Validate4Cabinet(setting, ref message, ref bucket);
         }
 
         /// <summary>
         /// ユーザ認証を行い、成功すればバケット情報を取得する。
         /// </summary>
-        private static bool Validate4Cabinet(SettingItemAbstract setting, ref string messagge, ref DocabGetBucketResult bucket)
+        private static bool Validate4Cabinet(SettingItemAbstract setting, ref string message, ref DocabGetBucketResult bucket)
         {
             AccountService svc = new AccountService();
-            bool ret = svc.ChkAccount(setting, ref messagge, ref bucket);
+            bool ret = svc.ChkAccount(setting, ref message, ref bucket);
 
             // Account settings are written only after a successful check, so a failed sign-in
             // never overwrites what was stored.

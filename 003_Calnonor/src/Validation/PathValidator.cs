@@ -16,15 +16,15 @@ namespace Calnonor.Validation
         private static string errorMessageNotExistsPath = @"パス[{0}]は存在しません。";
         private static string errorMessageContainsInvalidCharInPath = @"{0}はパスとして不正な文字が含まれています。";
 
-        public static bool Validate(string value, string displayName, PathValidator.ValidateType type, ref string message, bool needExitsCheck = false)
+        public static bool Validate(string value, string displayName, PathValidator.ValidateType type, ref string message, bool needExistsCheck = false)
         {
-            message = Validate(value, displayName, type, needExitsCheck);
+            message = Validate(value, displayName, type, needExistsCheck);
             // This returns true when there is an error message, the opposite of the other bool
             // Validate methods.
             return message.IsNotEmpty();
         }
 
-        public static string Validate(string value, string displayName, PathValidator.ValidateType type, bool needExitsCheck = false)
+        public static string Validate(string value, string displayName, PathValidator.ValidateType type, bool needExistsCheck = false)
         {
             if (value.IsEmpty())
             {
@@ -36,7 +36,7 @@ namespace Calnonor.Validation
                 return string.Format(errorMessageContainsInvalidCharInPath, displayName);
             }
 
-            if (needExitsCheck)
+            if (needExistsCheck)
             {
                 switch (type)
                 {

@@ -158,12 +158,12 @@ namespace Calnonor.Domain.Forms
         /// <summary>
         /// Reads the label directly without Invoke, so call it only on the UI thread.
         /// </summary>
-        public string LableTargetNameText()
+        public string LabelTargetNameText()
         {
             return lblTargetName.Text;
         }
 
-        public string LableTargetTargetText()
+        public string LabelTargetTargetText()
         {
             return lblTargetTarget.Text;
         }
@@ -241,11 +241,11 @@ namespace Calnonor.Domain.Forms
         /// Messages appear only when IsShowWaitingFrm is set. Cancel takes precedence over success,
         /// and the form always closes afterwards.
         /// </summary>
-        public void CloseSafely(string mrk)
+        public void CloseSafely(string divisionName)
         {
             if (InvokeRequired)
             {
-                Invoke(new Action(() => CloseSafely(mrk)));
+                Invoke(new Action(() => CloseSafely(divisionName)));
             }
             else
             {
@@ -255,10 +255,10 @@ namespace Calnonor.Domain.Forms
                     {
                         // The cancel message repeats the last name and target that were shown, so
                         // the user sees where processing stopped.
-                        var name = LableTargetNameText();
-                        var target = LableTargetTargetText();
+                        var name = LabelTargetNameText();
+                        var target = LabelTargetTargetText();
 
-                        var msg = string.Format(Resources.ExecCancelMessage, mrk);
+                        var msg = string.Format(Resources.ExecCancelMessage, divisionName);
 
                         if (name.IsNotEmpty())
                         {
@@ -274,11 +274,11 @@ namespace Calnonor.Domain.Forms
                     }
                     else if (isSuccess)
                     {
-                        SystemMessageBox.ShowDialogInfo(string.Format(Resources.ExecCompletionMessage, mrk));
+                        SystemMessageBox.ShowDialogInfo(string.Format(Resources.ExecCompletionMessage, divisionName));
                     }
                     else
                     {
-                        SystemMessageBox.ShowDialogError(string.Format(Resources.ExecFailureMessage, mrk));
+                        SystemMessageBox.ShowDialogError(string.Format(Resources.ExecFailureMessage, divisionName));
                     }
                 }
 
