@@ -228,7 +228,7 @@ namespace Calnonor.Domain.Service
                 CreateArgument(setting, ref logArguments, true);
                 ProcessStartInfo pInfo = new ProcessStartInfo();
                 pInfo.FileName = Config.GetInstance().CalnonorExeName;
-                pInfo.Arguments = StringUtility.ToSafeString(arguments);
+                pInfo.Arguments = arguments.ToSafeString();
 
                 pInfo.CreateNoWindow = true;
                 pInfo.UseShellExecute = false;
@@ -249,7 +249,7 @@ namespace Calnonor.Domain.Service
             }
             finally
             {
-                OutputLogsService.OutputSystemInfoNonTask(OutputLogsService.OutputLogType.ExecNow, StringUtility.ToSafeString(logArguments));
+                OutputLogsService.OutputSystemInfoNonTask(OutputLogsService.OutputLogType.ExecNow, logArguments.ToSafeString());
             }
         }
 

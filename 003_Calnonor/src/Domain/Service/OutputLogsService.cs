@@ -211,7 +211,7 @@ namespace Calnonor.Domain.Service
                 .AppendFormat("、失敗：{0}", summary.CopySummaryItems.FailureCounts)
                 .AppendFormat("、中止：{0}", summary.CopySummaryItems.CanceledCounts)
                 ;
-            return StringUtility.ToSafeString(builder);
+            return builder.ToSafeString();
         }
 
         /// <summary>
@@ -251,7 +251,7 @@ namespace Calnonor.Domain.Service
                 .AppendFormat("、失敗：{0}", summary.DeleteSummaryItems.FailureCounts)
                 .AppendFormat("、中止：{0}", summary.DeleteSummaryItems.CanceledCounts)
                 ;
-            return StringUtility.ToSafeString(builder);
+            return builder.ToSafeString();
         }
 
         /// <summary>
@@ -409,7 +409,7 @@ namespace Calnonor.Domain.Service
                 .AppendFormat("、失敗：{0}", summary.DeleteSummaryItems.FailureCounts)
                 .AppendFormat("、中止：{0}", summary.DeleteSummaryItems.CanceledCounts)
                 ;
-            return StringUtility.ToSafeString(builder);
+            return builder.ToSafeString();
         }
         #endregion
     }

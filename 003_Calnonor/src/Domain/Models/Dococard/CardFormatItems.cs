@@ -126,7 +126,7 @@ namespace Calnonor.Domain.Models.Dococard
         {
             CardFormatItems result = null;
             // The comparison ignores case; when no entry matches, the result is null.
-            CollectionUtility.ForEach(Values, kvp =>
+            Values.ForEach(kvp =>
             {
                 // If several entries matched, the last one visited would be kept.
                 if (string.Compare(kvp.Value.CardFormatValue, cardTypeValue, true) == 0)

@@ -121,7 +121,7 @@ namespace Calnonor.Domain.Models.Dococard
         {
             CardTypeItems result = null;
             // A case-insensitive match on CardTypeValue; null is returned when nothing matches.
-            CollectionUtility.ForEach(Values, kvp =>
+            Values.ForEach(kvp =>
             {
                 if (string.Compare(kvp.Value.CardTypeValue, cardTypeValue, true) == 0)
                 {

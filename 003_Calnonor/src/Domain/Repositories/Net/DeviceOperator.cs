@@ -376,7 +376,7 @@ namespace Calnonor.Domain.Repositories.Net
                 if (setting.ProxyItem.UseSettingProxy)
                 {
                     // プロキシサーバの設定
-                    if (BoolUtility.Negate(setting.ProxyItem.ProxyPort.HasValue))
+                    if (setting.ProxyItem.ProxyPort.HasValue.Negate())
                     {
                         throw new WebException("プロキシポートの設定値が不正です。");
                     }

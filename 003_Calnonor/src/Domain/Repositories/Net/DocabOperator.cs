@@ -478,7 +478,7 @@ namespace Calnonor.Domain.Repositories.Net
             {
                 // 最終オブジェクトのキーを指定し、再度リクエストを行う。
                 int cnt = resultData.ListBucketResult.ContentsDataList.Count - 1;
-                ContentsData objData = SyntaxUtility.As<ContentsData>(resultData.ListBucketResult.ContentsDataList[cnt]);
+                ContentsData objData = resultData.ListBucketResult.ContentsDataList[cnt].As<ContentsData>();
 
                 string key = EncodeUrl(objData.Key);
 
