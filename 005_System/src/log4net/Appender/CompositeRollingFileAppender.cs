@@ -77,8 +77,8 @@ namespace log4net.Appender
 
                 // 削除対象ファイルが作成数を超えているか
                 var deleteCount = logFiles.Count - this.maxBackupFilesCount;
-                // For example, 33 files with a count of 30 give deleteCount = 3, so the three first-sorted
-                // files are deleted. When deleteCount is 0 the loop runs no times.
+                // For example, 33 files with a count of 30 give deleteCount = 3, so the three
+                // first-sorted files are deleted. When deleteCount is 0 the loop runs no times.
                 if (deleteCount < 0) return;
 
                 // 古いファイルから削除する
